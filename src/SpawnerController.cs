@@ -1,0 +1,41 @@
+using UnityEngine;
+
+/// <summary>
+/// A spawner can be used only while the player is not inside its trigger. RoomController skips
+/// disabled spawners.
+/// </summary>
+public class SpawnerController : MonoBehaviour
+{
+    [HideInInspector]
+    public bool bEnabled;
+
+    // Start is called before the first frame update
+    void Start()
+    {
+        bEnabled = true;
+    }
+
+    public GameObject Spawn(GameObject EnemyType)
+    {
+        FindObjectOfType<AudioManager>().Play("Spawn");
+        // The enemy is created at this spawner's position and rotation.
+        return Instantiate(EnemyType, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z), new Quaternion(gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w));
+    }
+
+    private void OnTriggerEnter(Collider other)
+    {
+        // Update spawner status
+        if (other.gameObject.CompareTag("Player"))
+        {
+            bEnabled = false;
+        }
+    }
+
+    private void OnTriggerExit(Collider other)
+    {
+        if (other.gameObject.CompareTag("Player"))
+        {
+            bEnabled = true;
+        }
+    }
+}
