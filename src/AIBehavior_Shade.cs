@@ -2,13 +2,32 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+/**
+ * Header: Shade AI Behavior
+ * Description: AI behavior for Shade.
+ */
 /// <summary>
-/// Enemy that drains the player. After 3 s in the Sapping state it takes 20 health once, locks the
-/// player's control for 6 s, then pulls the player's camera in.
+/// Enemy that drains the player's flashlight. It flees while lit, chases beyond attack range, and
+/// between danger-close and stop-attack range saps the flashlight with its beam.
 /// </summary>
+[RequireComponent(typeof(EnemyController))]
 public class AIBehavior_Shade : MonoBehaviour
 {
+    private Animator shadeAnimator;
+
+    // Visual for draining flashlight
+    public float slowBeam_DrawSpeed = 6f;
+    private LineRenderer slowBeam;
+    private Transform slowBeam_Origin;
+    private Transform slowBeam_Destination;
+    private float slowBeam_Counter;
+    private float slowBeam_Distance;
+
+    private PlayerController player;
+    private FlashlightController flashlight;
     private EnemyController Controller;
+    private AudioManager Audio;
+    private bool notPlayed = true;
 
     private bool bSapping;
     private float SapTimer;
@@ -16,186 +35,234 @@ public class AIBehavior_Shade : MonoBehaviour
 
     private Vector3 LookLocation;
 
-    // Start is called before the first frame update
+    private States AIState;
+
+    private void Awake()
+    {
+        Audio = FindObjectOfType<AudioManager>();
+    }
+
+    /// <summary>
+    /// Reads the player by tag, so a tagged Player with a FlashlightController child must exist
+    /// when this runs.
+    /// </summary>
     private void Start()
     {
-        Controller = gameObject.GetComponent<EnemyController>();
+        AIState = States.Spawning;
+
+        // Searches children too, unlike the other behaviours which read the controller from this
+        // object only.
+        Controller = this.gameObject.GetComponentInChildren<EnemyController>();
+        shadeAnimator = gameObject.GetComponent<Animator>();
+        shadeAnimator.SetBool("Spawned", true);
+
+        slowBeam = this.gameObject.GetComponent<LineRenderer>();
+        slowBeam_Origin = this.gameObject.transform;
+        // The beam stays hidden until sapping starts.
+        slowBeam.enabled = false;
+
+        player = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+        flashlight = player.GetComponentInChildren<FlashlightController>();
+
+        AIState = States.Idle;
     }
 
     // Update is called once per frame
     private void Update()
     {
-        //runs the combat AI while range is within euclidean distanc as well as no obstructions, after a short length of time after the target is within the hit zone target hp by 20
-        if (Controller.GetTarget() && Controller.GetTarget().GetComponent<PlayerController>())
+        if (Controller.GetTarget())
         {
-            // Minions skip the sapping logic and only run their own death handling.
-            if (!Controller.bShadeMinion)
+
+            // On death the sap effect is undone through StopSappingPlayer, which restores the
+            // flashlight decay and hides the beam.
+            if (Controller.GetHealth() <= 0.0f && AIState != States.Dead)
             {
-                if (!bSapping)
+                AIState = States.Dead;
+                StartCoroutine(StopSappingPlayer());
+                shadeAnimator.SetBool("Death", true);
+                Controller.SetAttacking(false);
+            }
+
+            if (Controller.GetStunned() == true)
+            {
+                AIState = States.Stunned;
+                shadeAnimator.SetBool("Struggling", true);
+            }
+            else if (Controller.GetStunned() == false && AIState == States.Stunned)
+            {
+                AIState = States.Idle;
+                shadeAnimator.SetBool("Struggling", false);
+            }
+            else if (Controller.GetHealth() > 0.0f && AIState == States.Dead)
+            {
+                AIState = States.Idle;
+                Controller.bDead = false;
+                shadeAnimator.SetBool("Idle", true);
+            }
+
+            if (AIState != States.Dead && AIState != States.Stunned)
+            {
+                if (AIState == States.Idle)
                 {
-                    if (Controller.GetHealth() <= 0.0f)
+                    Controller.SetAttacking(false);
+
+                    // Light takes priority: a lit Shade flees even when it is in attack range.
+                    if (IsInFlashlight())
                     {
-                        Controller.SetAttacking(false);
+                        AIState = States.Fleeing;
+                    }
+                    else if (Vector3.Distance(this.gameObject.transform.position, Controller.GetTarget().transform.position) > Controller.GetAttackRange())
+                    {
+                        AIState = States.Chasing;
+                    }
+                    else
+                    {
+                        AIState = States.Attacking;
                     }
 
-                    // State is reset to Stunned or Idle every frame, so Sapping has to be
-                    // re-earned each frame by standing near a source.
-                    if (Controller.GetStunned())
+                }
+
+                if (AIState == States.Fleeing)
+                {
+                    if (IsInFlashlight())
                     {
-                        Controller.StateChanged(States.Stunned);
+                        // Plays the scared sound once per flee; the flag is rearmed only when the
+                        // Shade leaves the light.
+                        if (notPlayed)
+                        {
+                            Audio.Play("GhostScared");
+                            notPlayed = false;
+                        }
+                        StartCoroutine(Controller.AIMoveFrom(Controller.GetTarget()));
+                        shadeAnimator.SetBool("Struggling", true);
                     }
-                    else if (Controller.GetStunned() == false)
+                    else
                     {
-                        Controller.StateChanged(States.Idle);
+                        notPlayed = true;
+                        AIState = States.Idle;
+                        shadeAnimator.SetBool("Struggling", false);
                     }
-
-                    if (Controller.GetAIState() != States.Dead && Controller.GetAIState() != States.Stunned)
+                    
+                }
+                else if (AIState == States.Chasing)
+                {
+                    // Attack range is the hand-off distance: beyond it the Shade chases, within it
+                    // Idle moves it to Attacking next frame.
+                    if(Vector3.Distance(this.gameObject.transform.position, Controller.GetTarget().transform.position) > Controller.GetAttackRange())
                     {
-                        if (Controller.GetAIState() == States.Idle)
-                        {
-                            Controller.SetAttacking(false);
-                        }
+                        StartCoroutine(Controller.AIMoveTo(Controller.GetTarget()));
+                        shadeAnimator.SetBool("Moving", true);
+                    }
+                    else
+                    {
+                        AIState = States.Idle;
+                        shadeAnimator.SetBool("Moving", false);
+                    }
+                }
+                else if (AIState == States.Attacking)
+                {
+                    this.gameObject.transform.LookAt(Controller.GetTarget().transform);
+                    Controller.SetAttacking(true);
+                    shadeAnimator.SetBool("Sapping", true);
 
-                        // Being within 1 unit of any of the player's enemy sources switches to
-                        // Sapping. Destroyed or null entries are skipped.
-                        foreach (GameObject source in Controller.GetTarget().GetComponent<PlayerController>().EnemySources)
-                        {
-                            if (source)
-                            {
-                                if (Vector3.Distance(gameObject.transform.position, source.transform.position) <= 1.0f)
-                                {
-                                    Controller.StateChanged(States.Sapping);
-                                }
-                            }
-                        }
-                        if (Controller.GetAIState() == States.Sapping)
-                        {
-                            if (LookLocation != null)
-                            {
-                                gameObject.transform.LookAt(LookLocation);
-                            }
-                            else
-                            {
-                                gameObject.transform.LookAt(gameObject.transform.position);
-                            }
+                    // Runs on every attacking frame, so each frame starts another sap coroutine.
+                    StartCoroutine(StartSappingPlayer());
 
-                            Controller.SetAttacking(true);
-
-                            // SapTimer only grows while sapping. At 3 s the drain fires once, and
-                            // bSapped blocks repeats until StopSapping clears it.
-                            if (SapTimer >= 3.0f && !bSapped)
-                            {
-                                bSapping = true;
-                                Controller.GetTarget().GetComponent<PlayerController>().ChangeHealthPoints(-20.0f);
-                                bSapped = true;
-                                StartCoroutine(Sapping());
-                            }
-                            else if (!bSapped)
-                            {
-                                SapTimer += Time.deltaTime;
-                            }
-                        }
-                        // Removes the enemy
-                        else if (SapTimer != 0.0f || Controller.GetTarget().GetComponent<PlayerController>().CheckMisting() == true)
-                        {
-                            StartCoroutine(StopSapping());
-                            StartCoroutine(Controller.AIMoveTo(Controller.GetTarget()));
-                        }
-                        else
-                        {
-                            Controller.StateChanged(States.Idle);
-                            StartCoroutine(StopSapping());
-                        }
+                    // Sapping stops when the player leaves stop-attack range or comes within
+                    // danger-close range, so the beam works only in the band between them.
+                    if (Vector3.Distance(this.gameObject.transform.position, Controller.GetTarget().transform.position) > Controller.GetStopAttackRange() ||
+                        Vector3.Distance(this.gameObject.transform.position, Controller.GetTarget().transform.position) <= Controller.GetDangerCloseRange())
+                    {
+                        AIState = States.Idle;
+                        shadeAnimator.SetBool("Sapping", false);
+                        slowBeam.enabled = false;
                     }
                 }
             }
-            else
-            {
-                if (Controller.GetHealth() <= 0.0f && Controller.GetAIState() != States.Dead)
-                {
-                    Controller.StateChanged(States.Dead);
-                    Controller.SetEnableDamage(false);
-                    Controller.SetDetectiveEffectActivated(Controller.GetInstigatorAlternative());
-
-                    gameObject.GetComponent<Animator>().SetBool("bDying", true);
-
-                    StartCoroutine(Controller.DeathCoroutine());
-                }
-            }
+            
         }
         else
         {
-            Controller.StateChanged(States.Idle);
+            // Both branches end in Idle; the light test only decides whether the rest is skipped.
+            if(AIState != States.Idle && IsInFlashlight())
+            {
+                AIState = States.Idle;
+                shadeAnimator.SetBool("Idle", true);
+                return;
+            }
+             
+            AIState = States.Idle;
+            shadeAnimator.SetBool("Idle", true);
+
         }
+
+    }
+
+    public bool IsInFlashlight()
+    {
+        return player.IsInFlashlight(this.gameObject);
+    }
+
+    public void StopSapping()
+    {
+        StartCoroutine(StopSappingPlayer());
     }
 
     /// <summary>
-    /// The 6 s control lock matches the wait that follows, so control returns as the camera pull
-    /// starts.
+    /// Raising DecaySpeed by 0.1 is undone by the matching 0.1 subtraction in StopSappingPlayer.
     /// </summary>
-    private IEnumerator Sapping()
+    IEnumerator StartSappingPlayer()
     {
-        FindObjectOfType<AudioManager>().Play("Drain");
-        bSapping = true;
-        Controller.GetTarget().GetComponent<AudioSource>().Play();
-        if (Controller.GetTarget().GetComponent<PlayerController>())
+        flashlight.spooked = true;
+        slowBeam.enabled = true;
+        slowBeam.SetPosition(0, slowBeam_Origin.position);
+        flashlight.DecaySpeed += 0.1f;
+
+        yield return StartCoroutine(SapPlayer());
+    }
+
+    IEnumerator SapPlayer()
+    {
+        Audio.ChangeLoop("Spooked", true);
+        Audio.Play("Spooked");
+
+        // Ticks every 0.1 s while attacking; leaving the Attacking state ends the loop and runs
+        // the stop routine.
+        while (AIState == States.Attacking)
         {
-            Controller.GetTarget().GetComponent<PlayerController>().LockControl(6.0f);
-        }
-
-        yield return new WaitForSeconds(6.0f);
-
-        float timetotal = 0.0f;
-        // For about 3 s, each frame moves the camera 5% of the way to the player. From 10 units
-        // away it moves 0.5 units, then 0.475, and so on.
-        while (timetotal <= 3.0f)
-        {
-            timetotal += Time.deltaTime;
-
-            if (Controller.GetTarget().GetComponent<PlayerController>())
+            flashlight.spooked = true;
+            slowBeam_Destination = Controller.GetTarget().transform;
+            slowBeam_Distance = Vector3.Distance(slowBeam_Origin.position, slowBeam_Destination.position);
+            if (slowBeam_Counter < slowBeam_Distance)
             {
-                Vector3 direction = Vector3.Lerp(new Vector3(0.0f, 0.0f, 0.0f), Controller.GetTarget().transform.position - Controller.GetTarget().GetComponent<PlayerController>().PlayerCamera.transform.position, 0.05f);
-                Controller.GetTarget().GetComponent<PlayerController>().PlayerCamera.transform.position = new Vector3(Controller.GetTarget().GetComponent<PlayerController>().PlayerCamera.transform.position.x + direction.x, Controller.GetTarget().GetComponent<PlayerController>().PlayerCamera.transform.position.y + direction.y, Controller.GetTarget().GetComponent<PlayerController>().PlayerCamera.transform.position.z + direction.z);
-                LookLocation = new Vector3(LookLocation.x + direction.x, LookLocation.y + direction.y, LookLocation.z + direction.z);
-            }
-            else
-            {
-                // Pushing the timer past 3 ends the loop when the target no longer has a
-                // PlayerController.
-                timetotal = 4.0f;
-            }
+                // Each tick adds 0.1 / slowBeam_DrawSpeed; at 6 that is about 0.0167. Lerp clamps
+                // its factor to 1, so the beam reaches full length after 60 ticks, about 6 s.
+                slowBeam_Counter += .1f / slowBeam_DrawSpeed;
 
-            yield return new WaitForEndOfFrame();
+                float x = Mathf.Lerp(0f, slowBeam_Distance, slowBeam_Counter);
+                Vector3 v = slowBeam_Origin.position;
+                Vector3 w = slowBeam_Destination.position;
+                // Measures x along the direction to the target, so the beam end tracks a moving
+                // player.
+                Vector3 pointALongLine = x * Vector3.Normalize(w - v) + v;
+                slowBeam.SetPosition(1, pointALongLine);
+            }
+            yield return new WaitForSeconds(.1f);
         }
+        yield return StartCoroutine(StopSappingPlayer());
     }
 
     /// <summary>
-    /// The timer and bSapped are always reset. The player-side restore runs only if a drain
-    /// actually started (bSapping).
+    /// Also called from death and StopSapping, so every call lowers DecaySpeed by 0.1 whether or
+    /// not sapping raised it.
     /// </summary>
-    public IEnumerator StopSapping()
+    IEnumerator StopSappingPlayer()
     {
-        bSapped = false;
-        SapTimer = 0.0f;
-
-        if (bSapping)
-        {
-            bSapping = false;
-
-            LookLocation = gameObject.transform.position;
-
-            if (Controller.GetTarget().GetComponent<AudioSource>())
-            {
-                Controller.GetTarget().GetComponent<AudioSource>().Stop();
-            }
-
-            if (Controller.GetTarget().GetComponent<PlayerController>())
-            {
-                Controller.GetTarget().GetComponent<PlayerController>().ResetStats();
-                // A lock time of zero releases the 6 s lock set in Sapping.
-                Controller.GetTarget().GetComponent<PlayerController>().LockControl(0.0f);
-            }
-        }
+        Audio.ChangeLoop("Spooked", false);
+        Audio.Stop("Spooked");
+        flashlight.DecaySpeed -= 0.1f;
+        flashlight.spooked = false;
+        slowBeam.enabled = false;
         yield break;
     }
 }

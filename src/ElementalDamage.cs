@@ -48,13 +48,13 @@ public class ElementalDamage : MonoBehaviour
             GameObject DamageFX = null;
             switch (DType)
             {
-                case DamageType.Shock:
+                case DamageType.Earth:
                     DamageFX = ElectricFX;
                     break;
-                case DamageType.Acid:
+                case DamageType.Water:
                     DamageFX = AcidFX;
                     break;
-                case DamageType.Flame:
+                case DamageType.Fire:
                     DamageFX = FireDamageFX;
                     break;
                 default:

@@ -105,7 +105,7 @@ public class PersistentController : MonoBehaviour
         {
             GameObject Player = GameObject.FindWithTag("Player");
             PlayerController PController = Player.GetComponent<PlayerController>();
-            Weapons = Player.GetComponentInChildren<WeaponSwitch>().weapons;
+            Weapons = Player.GetComponentInChildren<CooldownController>().gunBarrels;
             Player.GetComponent<OnScreenText>().bShowTutorialTips = !FinishedTutorial;
 
             // Shares the list reference rather than copying it, so later changes on either side
@@ -124,7 +124,7 @@ public class PersistentController : MonoBehaviour
     {
         GameObject Player = GameObject.FindWithTag("Player");
         PlayerController PController = Player.GetComponent<PlayerController>();
-        WeaponSwitch WController = Player.GetComponentInChildren<WeaponSwitch>();
+        CooldownController WController = Player.GetComponentInChildren<CooldownController>();
         FinishedTutorial = !Player.GetComponent<OnScreenText>().bShowTutorialTips;
         CompletedLevels = PController.CompletedLevels;
 
@@ -133,7 +133,7 @@ public class PersistentController : MonoBehaviour
         SceneName = CurrentScene.name;
 
         DifficultySetting = PController.DifficultySetting;
-        Weapons = WController.weapons;
+        Weapons = WController.gunBarrels;
         WeaponsAdded = WController.weaponsAdded;
         // From this point on, LoadGame restores instead of saving.
         bActive = true;

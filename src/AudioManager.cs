@@ -1,0 +1,175 @@
+using System;
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// The scene's one sound player. Each Sound gets its own AudioSource in Awake and is played by its
+/// name; an unknown name logs a warning and plays nothing. Sounds whose tag is "Music" follow the
+/// music volume, every other sound follows the effects volume.
+/// </summary>
+public class AudioManager : MonoBehaviour
+{
+    [SerializeField] private Sound[] Sounds;
+
+    private void Awake()
+    {
+        // Gives every sound its own source, set up from the values in the inspector.
+        foreach (Sound s in Sounds)
+        {
+            s.source = gameObject.AddComponent<AudioSource>();
+            s.source.clip = s.clip;
+            s.source.volume = s.volume;
+            s.source.pitch = s.pitch;
+            s.source.loop = s.loop;
+        }
+    }
+
+    public void Play(string Name)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        s.source.Play();
+    }
+
+    public void Stop(string Name)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        s.source.Stop();
+    }
+
+    public void ChangePitch(string Name, float Pitch)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        s.source.pitch = Pitch;
+    }
+
+    public void ChangeLoop(string Name, bool Loop)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        s.source.loop = Loop;
+    }
+
+    /// <summary>
+    /// Starts the named music unless it is already playing, so a running track is not restarted.
+    /// </summary>
+    /// <param name="Name"></param>
+    public void PlayMusic(string Name)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        if (!s.source.isPlaying)
+        {
+            s.source.Play();
+        }
+    }
+
+    /// <summary>
+    /// Starts the named sound from silence and raises it to Volume over Seconds.
+    /// </summary>
+    /// <param name="Name"></param>
+    /// <param name="Seconds"></param>
+    /// <param name="Volume"></param>
+    public void FadeIn(string Name, float Seconds, float Volume)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        StartCoroutine(FadeInSound(s.source, Seconds, Volume));
+    }
+
+    /// <summary>
+    /// Lowers the named sound to silence over Seconds, then stops it.
+    /// </summary>
+    /// <param name="Name"></param>
+    /// <param name="Seconds"></param>
+    public void FadeOut(string Name, float Seconds)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return;
+        }
+        StartCoroutine(FadeOutSound(s.source, Seconds));
+    }
+
+    /// <summary>
+    /// Sets the volume of every sound tagged "Music".
+    /// </summary>
+    /// <param name="Volume"></param>
+    public void ChangeMusicVolume(float Volume)
+    {
+        foreach (Sound s in Sounds)
+        {
+            if (s.tag == "Music")
+            {
+                s.source.volume = Volume;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Sets the volume of every sound not tagged "Music".
+    /// </summary>
+    /// <param name="Volume"></param>
+    public void ChangeSFXVolume(float Volume)
+    {
+        foreach (Sound s in Sounds)
+        {
+            if (s.tag != "Music")
+            {
+                s.source.volume = Volume;
+            }
+        }
+    }
+
+    private IEnumerator FadeInSound(AudioSource Source, float Seconds, float Volume)
+    {
+        Source.volume = 0f;
+        Source.Play();
+        for (float Elapsed = 0f; Elapsed < Seconds; Elapsed += Time.deltaTime)
+        {
+            Source.volume = Mathf.Lerp(0f, Volume, Elapsed / Seconds);
+            yield return null;
+        }
+        Source.volume = Volume;
+    }
+
+    private IEnumerator FadeOutSound(AudioSource Source, float Seconds)
+    {
+        float StartVolume = Source.volume;
+        for (float Elapsed = 0f; Elapsed < Seconds; Elapsed += Time.deltaTime)
+        {
+            Source.volume = Mathf.Lerp(StartVolume, 0f, Elapsed / Seconds);
+            yield return null;
+        }
+        Source.volume = 0f;
+        Source.Stop();
+    }
+}

@@ -1,0 +1,93 @@
+// Stand-in for the Unity engine, written from the game's calls; not Unity's code.
+using System;
+
+namespace UnityEngine.AI
+{
+    /// <summary>
+    /// An agent that walks each physics step in a straight line toward its destination at its speed,
+    /// stops within stoppingDistance and faces its way of travel.
+    /// </summary>
+    public class NavMeshAgent : Behaviour
+    {
+        private float Speed = 3.5f;
+        private float StoppingDistance;
+        private bool IsStopped;
+        private bool HasDestination;
+        private Vector3 Destination;
+        private Vector3 Velocity = Vector3.zero;
+        private float RemainingDistance;
+
+        public float speed
+        {
+            get { return Speed; }
+            set { Speed = value; }
+        }
+
+        public float stoppingDistance
+        {
+            get { return StoppingDistance; }
+            set { StoppingDistance = value; }
+        }
+
+        /// <summary>While true the agent keeps its destination but does not move.</summary>
+        public bool isStopped
+        {
+            get { return IsStopped; }
+            set { IsStopped = value; }
+        }
+
+        public Vector3 destination
+        {
+            get { return Destination; }
+            set { SetDestination(value); }
+        }
+
+        public Vector3 velocity
+        {
+            get { return Velocity; }
+            set { Velocity = value; }
+        }
+
+        /// <summary>Straight-line distance to the destination, as of the last step or SetDestination.</summary>
+        public float remainingDistance
+        {
+            get { return RemainingDistance; }
+        }
+
+        public bool SetDestination(Vector3 target)
+        {
+            Destination = target;
+            HasDestination = true;
+            RemainingDistance = Vector3.Distance(transform.position, target);
+            return true;
+        }
+
+        /// <summary>One physics step: walk toward the destination, or stand still.</summary>
+        internal void StepMove(float dt)
+        {
+            if (!HasDestination)
+            {
+                return;
+            }
+            Vector3 position = transform.position;
+            Vector3 toGoal = Destination - position;
+            float distance = toGoal.magnitude;
+            if (IsStopped || distance <= StoppingDistance || distance == 0f || Speed <= 0f || dt <= 0f)
+            {
+                RemainingDistance = distance;
+                Velocity = Vector3.zero;
+                return;
+            }
+            float step = Math.Min(Speed * dt, distance);
+            Vector3 way = toGoal / distance;
+            transform.position = position + way * step;
+            RemainingDistance = distance - step;
+            Velocity = way * (step / dt);
+            Vector3 flat = new Vector3(way.x, 0f, way.z);
+            if (flat.sqrMagnitude > 1e-8f)
+            {
+                transform.rotation = Quaternion.LookRotation(flat);
+            }
+        }
+    }
+}

@@ -1,0 +1,433 @@
+// Stand-in for the Unity engine, written from the game's calls; not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+
+namespace UnityEngine
+{
+    /// <summary>Float math helpers.</summary>
+    public static class Mathf
+    {
+        public const float PI = (float)Math.PI;
+        public const float Infinity = float.PositiveInfinity;
+        public const float NegativeInfinity = float.NegativeInfinity;
+        public const float Deg2Rad = (float)(Math.PI / 180.0);
+        public const float Rad2Deg = (float)(180.0 / Math.PI);
+        public const float Epsilon = float.Epsilon;
+
+        public static float Clamp(float value, float min, float max)
+        {
+            if (value < min)
+            {
+                return min;
+            }
+            return value > max ? max : value;
+        }
+
+        public static int Clamp(int value, int min, int max)
+        {
+            if (value < min)
+            {
+                return min;
+            }
+            return value > max ? max : value;
+        }
+
+        public static float Clamp01(float value)
+        {
+            return Clamp(value, 0f, 1f);
+        }
+
+        /// <summary>Linear interpolation with t clamped to 0..1.</summary>
+        public static float Lerp(float a, float b, float t)
+        {
+            return a + (b - a) * Clamp01(t);
+        }
+
+        /// <summary>Where value lies between a and b, as 0..1 (0 when a equals b).</summary>
+        public static float InverseLerp(float a, float b, float value)
+        {
+            if (a == b)
+            {
+                return 0f;
+            }
+            return Clamp01((value - a) / (b - a));
+        }
+
+        public static float Abs(float f) => Math.Abs(f);
+        public static int Abs(int value) => Math.Abs(value);
+        public static float Min(float a, float b) => a < b ? a : b;
+        public static int Min(int a, int b) => a < b ? a : b;
+        public static float Max(float a, float b) => a > b ? a : b;
+        public static int Max(int a, int b) => a > b ? a : b;
+        public static float Sin(float f) => (float)Math.Sin(f);
+        public static float Cos(float f) => (float)Math.Cos(f);
+        public static float Tan(float f) => (float)Math.Tan(f);
+        public static float Acos(float f) => (float)Math.Acos(f);
+        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
+        public static float Sqrt(float f) => (float)Math.Sqrt(f);
+        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
+        public static float Floor(float f) => (float)Math.Floor(f);
+        public static float Ceil(float f) => (float)Math.Ceiling(f);
+        public static float Round(float f) => (float)Math.Round(f);
+        public static int FloorToInt(float f) => (int)Math.Floor(f);
+        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
+        public static int RoundToInt(float f) => (int)Math.Round(f);
+
+        /// <summary>1 for zero or positive, -1 for negative.</summary>
+        public static float Sign(float f)
+        {
+            return f >= 0f ? 1f : -1f;
+        }
+
+        /// <summary>Wraps t into 0..length.</summary>
+        public static float Repeat(float t, float length)
+        {
+            return Clamp(t - (float)Math.Floor(t / length) * length, 0f, length);
+        }
+
+        /// <summary>Bounces t back and forth between 0 and length.</summary>
+        public static float PingPong(float t, float length)
+        {
+            t = Repeat(t, length * 2f);
+            return length - Math.Abs(t - length);
+        }
+
+        /// <summary>True when a and b differ by less than a tiny, magnitude-relative amount.</summary>
+        public static bool Approximately(float a, float b)
+        {
+            float tolerance = Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
+            return Math.Abs(b - a) < tolerance;
+        }
+    }
+
+    /// <summary>Shared random numbers; InitState makes a run repeatable.</summary>
+    public static class Random
+    {
+        private static System.Random generator = new System.Random(0);
+
+        /// <summary>A random float in 0..1, both ends included.</summary>
+        public static float value
+        {
+            get { return generator.Next(0, 16777217) / 16777216f; }
+        }
+
+        public static void InitState(int seed)
+        {
+            generator = new System.Random(seed);
+        }
+
+        /// <summary>A random int from min up to but not including max (min when max is not above it).</summary>
+        public static int Range(int minInclusive, int maxExclusive)
+        {
+            if (minInclusive >= maxExclusive)
+            {
+                return minInclusive;
+            }
+            return generator.Next(minInclusive, maxExclusive);
+        }
+
+        /// <summary>A random float between min and max, both included.</summary>
+        public static float Range(float minInclusive, float maxInclusive)
+        {
+            return minInclusive + (maxInclusive - minInclusive) * value;
+        }
+
+        internal static void ResetState()
+        {
+            generator = new System.Random(0);
+        }
+    }
+
+    /// <summary>An RGBA colour with float channels, normally 0..1.</summary>
+    public struct Color : IEquatable<Color>
+    {
+        public float r;
+        public float g;
+        public float b;
+        public float a;
+
+        public Color(float r, float g, float b, float a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public Color(float r, float g, float b)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            a = 1f;
+        }
+
+        public static Color red => new Color(1f, 0f, 0f, 1f);
+        public static Color green => new Color(0f, 1f, 0f, 1f);
+        public static Color blue => new Color(0f, 0f, 1f, 1f);
+        public static Color white => new Color(1f, 1f, 1f, 1f);
+        public static Color black => new Color(0f, 0f, 0f, 1f);
+        public static Color yellow => new Color(1f, 0.92f, 0.016f, 1f);
+        public static Color cyan => new Color(0f, 1f, 1f, 1f);
+        public static Color magenta => new Color(1f, 0f, 1f, 1f);
+        public static Color gray => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color grey => new Color(0.5f, 0.5f, 0.5f, 1f);
+        public static Color clear => new Color(0f, 0f, 0f, 0f);
+
+        /// <summary>Channel-wise interpolation with t clamped to 0..1.</summary>
+        public static Color Lerp(Color a, Color b, float t)
+        {
+            t = Mathf.Clamp01(t);
+            return new Color(
+                a.r + (b.r - a.r) * t,
+                a.g + (b.g - a.g) * t,
+                a.b + (b.b - a.b) * t,
+                a.a + (b.a - a.a) * t);
+        }
+
+        public static Color operator +(Color x, Color y)
+        {
+            return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
+        }
+
+        public static Color operator -(Color x, Color y)
+        {
+            return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
+        }
+
+        public static Color operator *(Color x, Color y)
+        {
+            return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
+        }
+
+        public static Color operator *(Color c, float f)
+        {
+            return new Color(c.r * f, c.g * f, c.b * f, c.a * f);
+        }
+
+        public static Color operator *(float f, Color c)
+        {
+            return c * f;
+        }
+
+        /// <summary>Approximate equality, as for vectors.</summary>
+        public static bool operator ==(Color x, Color y)
+        {
+            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
+            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
+        }
+
+        public static bool operator !=(Color x, Color y)
+        {
+            return !(x == y);
+        }
+
+        public static implicit operator Color32(Color c)
+        {
+            return new Color32(ToByte(c.r), ToByte(c.g), ToByte(c.b), ToByte(c.a));
+        }
+
+        public static implicit operator Color(Color32 c)
+        {
+            return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
+        }
+
+        public bool Equals(Color other)
+        {
+            return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a);
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Color other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(r, g, b, a);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
+        }
+
+        private static byte ToByte(float channel)
+        {
+            return (byte)Math.Round(Mathf.Clamp01(channel) * 255f);
+        }
+    }
+
+    /// <summary>An RGBA colour with byte channels 0..255.</summary>
+    public struct Color32 : IEquatable<Color32>
+    {
+        public byte r;
+        public byte g;
+        public byte b;
+        public byte a;
+
+        public Color32(byte r, byte g, byte b, byte a)
+        {
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
+        }
+
+        public bool Equals(Color32 other)
+        {
+            return r == other.r && g == other.g && b == other.b && a == other.a;
+        }
+
+        public override bool Equals(object obj)
+        {
+            return obj is Color32 other && Equals(other);
+        }
+
+        public override int GetHashCode()
+        {
+            return HashCode.Combine(r, g, b, a);
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r, g, b, a);
+        }
+    }
+
+    /// <summary>One point of an AnimationCurve.</summary>
+    public struct Keyframe
+    {
+        public Keyframe(float time, float value)
+        {
+            this.time = time;
+            this.value = value;
+        }
+
+        public float time { get; set; }
+
+        public float value { get; set; }
+    }
+
+    /// <summary>
+    /// A curve of keys over time. Evaluate interpolates linearly between the keys and holds the first/last
+    /// key's value outside them.
+    /// </summary>
+    public class AnimationCurve
+    {
+        private Keyframe[] keyframes = new Keyframe[0];
+
+        public AnimationCurve()
+        {
+        }
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        /// <summary>A straight line from (timeStart, valueStart) to (timeEnd, valueEnd).</summary>
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+        }
+
+        /// <summary>A copy of the keys, sorted by time; setting replaces them all.</summary>
+        public Keyframe[] keys
+        {
+            get { return (Keyframe[])keyframes.Clone(); }
+            set
+            {
+                var sorted = new List<Keyframe>(value ?? new Keyframe[0]);
+                sorted.Sort((p, q) => p.time.CompareTo(q.time));
+                keyframes = sorted.ToArray();
+            }
+        }
+
+        public int length => keyframes.Length;
+
+        public Keyframe this[int index] => keyframes[index];
+
+        /// <summary>Adds a key and returns its index, or -1 when a key already sits at that time.</summary>
+        public int AddKey(float time, float value)
+        {
+            return AddKey(new Keyframe(time, value));
+        }
+
+        public int AddKey(Keyframe key)
+        {
+            int index = 0;
+            while (index < keyframes.Length && keyframes[index].time < key.time)
+            {
+                index++;
+            }
+            if (index < keyframes.Length && keyframes[index].time == key.time)
+            {
+                return -1;
+            }
+            var list = new List<Keyframe>(keyframes);
+            list.Insert(index, key);
+            keyframes = list.ToArray();
+            return index;
+        }
+
+        public float Evaluate(float time)
+        {
+            Keyframe[] k = keyframes;
+            if (k.Length == 0)
+            {
+                return 0f;
+            }
+            if (time <= k[0].time)
+            {
+                return k[0].value;
+            }
+            if (time >= k[k.Length - 1].time)
+            {
+                return k[k.Length - 1].value;
+            }
+            for (int i = 1; i < k.Length; i++)
+            {
+                if (time <= k[i].time)
+                {
+                    float span = k[i].time - k[i - 1].time;
+                    float t = span > 0f ? (time - k[i - 1].time) / span : 1f;
+                    return k[i - 1].value + (k[i].value - k[i - 1].value) * t;
+                }
+            }
+            return k[k.Length - 1].value;
+        }
+    }
+
+    /// <summary>A half-line from an origin along a unit direction.</summary>
+    public struct Ray
+    {
+        private Vector3 directionValue;
+
+        public Ray(Vector3 origin, Vector3 direction)
+        {
+            this.origin = origin;
+            directionValue = direction.normalized;
+        }
+
+        public Vector3 origin { get; set; }
+
+        /// <summary>Unit direction; a value set here is normalized.</summary>
+        public Vector3 direction
+        {
+            get { return directionValue; }
+            set { directionValue = value.normalized; }
+        }
+
+        public Vector3 GetPoint(float distance)
+        {
+            return origin + directionValue * distance;
+        }
+
+        public override string ToString()
+        {
+            return string.Format(CultureInfo.InvariantCulture, "Origin: {0}, Dir: {1}", origin, directionValue);
+        }
+    }
+}

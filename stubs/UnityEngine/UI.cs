@@ -1,0 +1,212 @@
+// Stand-in for the Unity engine, written from the game's calls; not Unity's code.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    /// <summary>Base of the drawn UI elements: state only (a colour, white by default).</summary>
+    public class Graphic : Behaviour
+    {
+        private Color graphicColor = new Color(1f, 1f, 1f, 1f);
+
+        public Color color
+        {
+            get { return graphicColor; }
+            set { graphicColor = value; }
+        }
+    }
+
+    /// <summary>A UI image; fillAmount (full by default) is clamped to 0..1.</summary>
+    public class Image : Graphic
+    {
+        private float fill = 1f;
+
+        public float fillAmount
+        {
+            get { return fill; }
+            set { fill = value < 0f ? 0f : (value > 1f ? 1f : value); }
+        }
+    }
+
+    /// <summary>A UI label holding a string.</summary>
+    public class Text : Graphic
+    {
+        private string content = "";
+
+        public string text
+        {
+            get { return content; }
+            set { content = value; }
+        }
+    }
+
+    /// <summary>Base of the UI controls the user interacts with.</summary>
+    public class Selectable : Behaviour
+    {
+    }
+
+    /// <summary>A button; a click is onClick.Invoke().</summary>
+    public class Button : Selectable
+    {
+        /// <summary>The event type of onClick.</summary>
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent
+        {
+        }
+
+        private ButtonClickedEvent clicked = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick
+        {
+            get { return clicked; }
+            set { clicked = value; }
+        }
+    }
+
+    /// <summary>
+    /// A slider: value kept within minValue..maxValue (0..1 by default), rounded when wholeNumbers;
+    /// onValueChanged fires only when setting changes the value.
+    /// </summary>
+    public class Slider : Selectable
+    {
+        /// <summary>The event type of onValueChanged.</summary>
+        [Serializable]
+        public class SliderEvent : UnityEvent<float>
+        {
+        }
+
+        private float current;
+        private float min;
+        private float max = 1f;
+        private bool whole;
+        private SliderEvent changed = new SliderEvent();
+
+        public SliderEvent onValueChanged
+        {
+            get { return changed; }
+            set { changed = value; }
+        }
+
+        public float minValue
+        {
+            get { return min; }
+            set
+            {
+                min = value;
+                Set(current);
+            }
+        }
+
+        public float maxValue
+        {
+            get { return max; }
+            set
+            {
+                max = value;
+                Set(current);
+            }
+        }
+
+        public bool wholeNumbers
+        {
+            get { return whole; }
+            set
+            {
+                whole = value;
+                Set(current);
+            }
+        }
+
+        public float value
+        {
+            get { return current; }
+            set { Set(value); }
+        }
+
+        private void Set(float input)
+        {
+            float next = input < min ? min : (input > max ? max : input);
+            if (whole)
+            {
+                next = (float)Math.Round(next);
+            }
+            if (next == current)
+            {
+                return;
+            }
+            current = next;
+            changed.Invoke(next);
+        }
+    }
+
+    /// <summary>A dropdown: the chosen option's index; onValueChanged fires when it changes.</summary>
+    public class Dropdown : Selectable
+    {
+        /// <summary>The event type of onValueChanged.</summary>
+        [Serializable]
+        public class DropdownEvent : UnityEvent<int>
+        {
+        }
+
+        private int selected;
+        private DropdownEvent changed = new DropdownEvent();
+
+        public DropdownEvent onValueChanged
+        {
+            get { return changed; }
+            set { changed = value; }
+        }
+
+        public int value
+        {
+            get { return selected; }
+            set
+            {
+                if (value == selected)
+                {
+                    return;
+                }
+                selected = value;
+                changed.Invoke(value);
+            }
+        }
+    }
+
+    /// <summary>A check box: isOn fires onValueChanged when it changes; SetIsOnWithoutNotify does not.</summary>
+    public class Toggle : Selectable
+    {
+        /// <summary>The event type of onValueChanged.</summary>
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        private bool on;
+        private ToggleEvent changed = new ToggleEvent();
+
+        public ToggleEvent onValueChanged
+        {
+            get { return changed; }
+            set { changed = value; }
+        }
+
+        public bool isOn
+        {
+            get { return on; }
+            set
+            {
+                if (value == on)
+                {
+                    return;
+                }
+                on = value;
+                changed.Invoke(value);
+            }
+        }
+
+        public void SetIsOnWithoutNotify(bool value)
+        {
+            on = value;
+        }
+    }
+}
