@@ -21,13 +21,14 @@ public class BulletCollision : MonoBehaviour
 
     /// <summary>
     /// Damages an enemy hit by a player's shot, a barrel, or the player hit by an enemy's shot.
-    /// The owner's own side is passed through; anything else removes a bullet (it has a
-    /// Rigidbody), while a blast is left to its Particle_Killer.
+    /// The owner's own side and other shots are passed through (a slug fired inside a blast
+    /// flies on); anything else removes a bullet (it has a Rigidbody), while a blast is left to
+    /// its Particle_Killer.
     /// </summary>
     /// <param name="Other"></param>
     private void Hit(GameObject Other)
     {
-        if (Other.CompareTag(Owner.tag))
+        if (Other.CompareTag(Owner.tag) || Other.GetComponentInParent<BulletCollision>())
         {
             return;
         }

@@ -20,7 +20,6 @@ public class ProjectileBehavior : Weapon
     private void Start()
     {
         am = FindObjectOfType<AudioManager>();
-        StartCoroutine("CheckForExplode");
         altFireString = altFire.name;
         primaryFireString = primaryFire.name;
     }
@@ -40,6 +39,8 @@ public class ProjectileBehavior : Weapon
         private void OnEnable()
     {
         Start();
+        // Started here only: Unity also calls Start after OnEnable, and two loops fired twice.
+        StartCoroutine("CheckForExplode");
     }
 
     /// <summary>
