@@ -118,6 +118,9 @@ public class AIBehavior_Shade : MonoBehaviour
                     else
                     {
                         AIState = States.Attacking;
+                        // Sapping starts once on entering Attacking; its loop ends when the state
+                        // changes.
+                        StartCoroutine(StartSappingPlayer());
                     }
 
                 }
@@ -164,9 +167,6 @@ public class AIBehavior_Shade : MonoBehaviour
                     this.gameObject.transform.LookAt(Controller.GetTarget().transform);
                     Controller.SetAttacking(true);
                     shadeAnimator.SetBool("Sapping", true);
-
-                    // Runs on every attacking frame, so each frame starts another sap coroutine.
-                    StartCoroutine(StartSappingPlayer());
 
                     // Sapping stops when the player leaves stop-attack range or comes within
                     // danger-close range, so the beam works only in the band between them.
