@@ -28,11 +28,12 @@ public class PersistentController : MonoBehaviour
     void Start()
     {
         // A second copy arrives when the scene containing it is reloaded. Destroy only takes
-        // effect at the end of the frame, so the rest of Start still runs on the copy being
-        // removed.
+        // effect at the end of the frame, so the copy being removed returns here rather than
+        // handing itself to the player.
         if (GameObject.FindGameObjectsWithTag("SaveData").Length > 1)
         {
             Destroy(gameObject);
+            return;
         }
 
         bActive = false;

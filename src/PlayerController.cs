@@ -103,12 +103,12 @@ public class PlayerController : MonoBehaviour, IDamageable
             CurrentHealth = MaximumHealth;
         }
 
-        // Loading starts a coroutine that runs later, so the Base* values below capture the
-        // inspector stats before any saved difficulty is applied.
-        LoadGame();
+        // The Base* values capture the inspector stats before loading, which applies any saved
+        // difficulty at once when the save object already exists.
         BaseHealth = MaximumHealth;
         BaseRechargeDelay = HealthRechargeDelay;
         BaseRechargeRate = HealthRechargeRate;
+        LoadGame();
     }
 
     /// <summary>
