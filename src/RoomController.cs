@@ -165,7 +165,9 @@ public class RoomController : MonoBehaviour
         {
             if (Spawners[i])
             {
-                Instantiate(SpawnerDeathVFX, Spawners[i].gameObject.transform);
+                // Placed at the spawner, not under it, so the effect outlives the spawner removed
+                // below.
+                Instantiate(SpawnerDeathVFX, Spawners[i].transform.position, Spawners[i].transform.rotation);
                 Destroy(Spawners[i]);
             }
         }

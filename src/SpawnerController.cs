@@ -9,8 +9,9 @@ public class SpawnerController : MonoBehaviour
     [HideInInspector]
     public bool bEnabled;
 
-    // Start is called before the first frame update
-    void Start()
+    // Awake runs as soon as the room activates the spawner, so it is ready for the round's first
+    // spawn in that same frame.
+    void Awake()
     {
         bEnabled = true;
     }
