@@ -5,7 +5,7 @@ using UnityEngine;
 /// <summary>
 /// The scene's one sound player. Each Sound gets its own AudioSource in Awake and is played by its
 /// name; an unknown name logs a warning and plays nothing. Sounds whose tag is "Music" follow the
-/// music volume, every other sound follows the effects volume.
+/// music volume, every other sound follows the effects volume, each scaled by its own level.
 /// </summary>
 public class AudioManager : MonoBehaviour
 {
@@ -120,7 +120,7 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Sets the volume of every sound tagged "Music".
+    /// Sets every sound tagged "Music" to Volume times its own level.
     /// </summary>
     /// <param name="Volume"></param>
     public void ChangeMusicVolume(float Volume)
@@ -129,13 +129,13 @@ public class AudioManager : MonoBehaviour
         {
             if (s.tag == "Music")
             {
-                s.source.volume = Volume;
+                s.source.volume = s.volume * Volume;
             }
         }
     }
 
     /// <summary>
-    /// Sets the volume of every sound not tagged "Music".
+    /// Sets every sound not tagged "Music" to Volume times its own level.
     /// </summary>
     /// <param name="Volume"></param>
     public void ChangeSFXVolume(float Volume)
@@ -144,7 +144,7 @@ public class AudioManager : MonoBehaviour
         {
             if (s.tag != "Music")
             {
-                s.source.volume = Volume;
+                s.source.volume = s.volume * Volume;
             }
         }
     }
