@@ -26,46 +26,30 @@ public class AudioManager : MonoBehaviour
 
     public void Play(string Name)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
-        {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
-        }
-        s.source.Play();
+        Find(Name)?.Play();
     }
 
     public void Stop(string Name)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
-        {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
-        }
-        s.source.Stop();
+        Find(Name)?.Stop();
     }
 
     public void ChangePitch(string Name, float Pitch)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
+        AudioSource Source = Find(Name);
+        if (Source != null)
         {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
+            Source.pitch = Pitch;
         }
-        s.source.pitch = Pitch;
     }
 
     public void ChangeLoop(string Name, bool Loop)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
+        AudioSource Source = Find(Name);
+        if (Source != null)
         {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
+            Source.loop = Loop;
         }
-        s.source.loop = Loop;
     }
 
     /// <summary>
@@ -74,15 +58,10 @@ public class AudioManager : MonoBehaviour
     /// <param name="Name"></param>
     public void PlayMusic(string Name)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
+        AudioSource Source = Find(Name);
+        if (Source != null && !Source.isPlaying)
         {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
-        }
-        if (!s.source.isPlaying)
-        {
-            s.source.Play();
+            Source.Play();
         }
     }
 
@@ -94,13 +73,11 @@ public class AudioManager : MonoBehaviour
     /// <param name="Volume"></param>
     public void FadeIn(string Name, float Seconds, float Volume)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
+        AudioSource Source = Find(Name);
+        if (Source != null)
         {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
+            StartCoroutine(FadeInSound(Source, Seconds, Volume));
         }
-        StartCoroutine(FadeInSound(s.source, Seconds, Volume));
     }
 
     /// <summary>
@@ -110,13 +87,11 @@ public class AudioManager : MonoBehaviour
     /// <param name="Seconds"></param>
     public void FadeOut(string Name, float Seconds)
     {
-        Sound s = Array.Find(Sounds, sound => sound.name == Name);
-        if (s == null)
+        AudioSource Source = Find(Name);
+        if (Source != null)
         {
-            Debug.LogWarning("Sound: " + Name + " not found!");
-            return;
+            StartCoroutine(FadeOutSound(Source, Seconds));
         }
-        StartCoroutine(FadeOutSound(s.source, Seconds));
     }
 
     /// <summary>
@@ -147,6 +122,20 @@ public class AudioManager : MonoBehaviour
                 s.source.volume = s.volume * Volume;
             }
         }
+    }
+
+    /// <summary>
+    /// The source of the sound of that name; an unknown name logs a warning and gives null.
+    /// </summary>
+    private AudioSource Find(string Name)
+    {
+        Sound s = Array.Find(Sounds, sound => sound.name == Name);
+        if (s == null)
+        {
+            Debug.LogWarning("Sound: " + Name + " not found!");
+            return null;
+        }
+        return s.source;
     }
 
     private IEnumerator FadeInSound(AudioSource Source, float Seconds, float Volume)
