@@ -14,8 +14,6 @@ namespace UnityEngine.AI
         private bool IsStopped;
         private bool HasDestination;
         private Vector3 Destination;
-        private Vector3 Velocity = Vector3.zero;
-        private float RemainingDistance;
 
         public float speed
         {
@@ -42,23 +40,10 @@ namespace UnityEngine.AI
             set { SetDestination(value); }
         }
 
-        public Vector3 velocity
-        {
-            get { return Velocity; }
-            set { Velocity = value; }
-        }
-
-        /// <summary>Straight-line distance to the destination, as of the last step or SetDestination.</summary>
-        public float remainingDistance
-        {
-            get { return RemainingDistance; }
-        }
-
         public bool SetDestination(Vector3 target)
         {
             Destination = target;
             HasDestination = true;
-            RemainingDistance = Vector3.Distance(transform.position, target);
             return true;
         }
 
@@ -74,15 +59,11 @@ namespace UnityEngine.AI
             float distance = toGoal.magnitude;
             if (IsStopped || distance <= StoppingDistance || distance == 0f || Speed <= 0f || dt <= 0f)
             {
-                RemainingDistance = distance;
-                Velocity = Vector3.zero;
                 return;
             }
             float step = Math.Min(Speed * dt, distance);
             Vector3 way = toGoal / distance;
             transform.position = position + way * step;
-            RemainingDistance = distance - step;
-            Velocity = way * (step / dt);
             Vector3 flat = new Vector3(way.x, 0f, way.z);
             if (flat.sqrMagnitude > 1e-8f)
             {

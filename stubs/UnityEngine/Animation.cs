@@ -7,7 +7,7 @@ namespace UnityEngine
 {
     /// <summary>
     /// Keeps animation parameters and the current state; no state machine runs, so triggers stay
-    /// set until ResetTrigger and the state changes only through Play.
+    /// set and the state changes only through Play.
     /// </summary>
     public class Animator : Behaviour
     {
@@ -35,19 +35,9 @@ namespace UnityEngine
             Floats[name] = value;
         }
 
-        public float GetFloat(string name)
-        {
-            return Floats.TryGetValue(name, out float value) ? value : 0f;
-        }
-
         public void SetTrigger(string name)
         {
             Triggers.Add(name);
-        }
-
-        public void ResetTrigger(string name)
-        {
-            Triggers.Remove(name);
         }
 
         /// <summary>
@@ -82,14 +72,6 @@ namespace UnityEngine
         internal bool IsTriggerSet(string name)
         {
             return Triggers.Contains(name);
-        }
-
-        /// <summary>
-        /// The names of the triggers now set (for the host).
-        /// </summary>
-        internal IEnumerable<string> SetTriggers
-        {
-            get { return Triggers; }
         }
     }
 

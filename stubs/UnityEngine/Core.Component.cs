@@ -45,11 +45,6 @@ namespace UnityEngine
             return Owner.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return Owner.GetComponent(type);
-        }
-
         public T[] GetComponents<T>()
         {
             return Owner.GetComponents<T>();
@@ -58,11 +53,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return Owner.GetComponentInChildren<T>(includeInactive);
-        }
-
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return Owner.GetComponentsInChildren<T>(includeInactive);
         }
 
         public T GetComponentInParent<T>()
@@ -139,11 +129,6 @@ namespace UnityEngine
             }
             object result = method.Invoke(this, value != null ? new[] { value } : null);
             return result is IEnumerator routine ? StartCoroutine(routine) : null;
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 
@@ -224,24 +209,6 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return !Predicate(); }
-        }
-    }
-
-    /// <summary>
-    /// Waits while the predicate is true.
-    /// </summary>
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return Predicate(); }
         }
     }
 }

@@ -10,26 +10,11 @@ namespace UnityEngine
     {
         None,
         Escape,
-        Space,
-        Return,
-        Tab,
-        Alpha0,
         Alpha1,
         Alpha2,
         Alpha3,
-        Alpha4,
-        Alpha5,
-        Alpha6,
-        Alpha7,
-        Alpha8,
-        Alpha9,
-        A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
-        Mouse0,
-        Mouse1,
-        Mouse2,
-        Joystick1Button0,
-        Joystick1Button1,
-        Joystick1Button2,
+        E,
+        Q,
         Joystick1Button3
     }
 

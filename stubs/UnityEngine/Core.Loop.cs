@@ -49,16 +49,6 @@ namespace UnityEngine
             return found;
         }
 
-        internal static List<T> AllIncludingInactive<T>()
-        {
-            var found = new List<T>();
-            foreach (GameObject go in LiveObjects())
-            {
-                found.AddRange(go.GetComponents<T>());
-            }
-            return found;
-        }
-
         internal static void Reset()
         {
             Objects.Clear();
@@ -573,7 +563,6 @@ namespace UnityEngine
     {
         internal static double Now;
         private static float Delta;
-        private static float UnscaledDelta;
 
         public static float timeScale = 1f;
 
@@ -582,29 +571,13 @@ namespace UnityEngine
             get { return Delta; }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return UnscaledDelta; }
-        }
-
         public static float time
         {
             get { return (float)Now; }
         }
 
-        public static float fixedDeltaTime
-        {
-            get { return 0.02f; }
-        }
-
-        public static int frameCount
-        {
-            get { return World.FrameCount; }
-        }
-
         internal static void Advance(float seconds)
         {
-            UnscaledDelta = seconds;
             Delta = seconds * timeScale;
             Now += Delta;
         }
@@ -613,7 +586,6 @@ namespace UnityEngine
         {
             Now = 0;
             Delta = 0f;
-            UnscaledDelta = 0f;
             timeScale = 1f;
         }
     }

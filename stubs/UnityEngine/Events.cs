@@ -29,19 +29,6 @@ namespace UnityEngine.Events
             listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            if (listeners != null)
-            {
-                listeners.Remove(call);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners?.Clear();
-        }
-
         /// <summary>Calls every listener in the order added; listeners added meanwhile wait for the next call.</summary>
         public void Invoke()
         {
@@ -73,19 +60,6 @@ namespace UnityEngine.Events
                 listeners = new List<UnityAction<T0>>();
             }
             listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            if (listeners != null)
-            {
-                listeners.Remove(call);
-            }
-        }
-
-        public void RemoveAllListeners()
-        {
-            listeners?.Clear();
         }
 
         /// <summary>Calls every listener in the order added with the given argument.</summary>

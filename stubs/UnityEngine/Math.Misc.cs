@@ -8,12 +8,8 @@ namespace UnityEngine
     /// <summary>Float math helpers.</summary>
     public static class Mathf
     {
-        public const float PI = (float)Math.PI;
         public const float Infinity = float.PositiveInfinity;
-        public const float NegativeInfinity = float.NegativeInfinity;
         public const float Deg2Rad = (float)(Math.PI / 180.0);
-        public const float Rad2Deg = (float)(180.0 / Math.PI);
-        public const float Epsilon = float.Epsilon;
 
         public static float Clamp(float value, float min, float max)
         {
@@ -44,41 +40,11 @@ namespace UnityEngine
             return a + (b - a) * Clamp01(t);
         }
 
-        /// <summary>Where value lies between a and b, as 0..1 (0 when a equals b).</summary>
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b)
-            {
-                return 0f;
-            }
-            return Clamp01((value - a) / (b - a));
-        }
-
         public static float Abs(float f) => Math.Abs(f);
-        public static int Abs(int value) => Math.Abs(value);
         public static float Min(float a, float b) => a < b ? a : b;
-        public static int Min(int a, int b) => a < b ? a : b;
         public static float Max(float a, float b) => a > b ? a : b;
-        public static int Max(int a, int b) => a > b ? a : b;
         public static float Sin(float f) => (float)Math.Sin(f);
         public static float Cos(float f) => (float)Math.Cos(f);
-        public static float Tan(float f) => (float)Math.Tan(f);
-        public static float Acos(float f) => (float)Math.Acos(f);
-        public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
-        public static float Sqrt(float f) => (float)Math.Sqrt(f);
-        public static float Pow(float f, float p) => (float)Math.Pow(f, p);
-        public static float Floor(float f) => (float)Math.Floor(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
-        public static float Round(float f) => (float)Math.Round(f);
-        public static int FloorToInt(float f) => (int)Math.Floor(f);
-        public static int CeilToInt(float f) => (int)Math.Ceiling(f);
-        public static int RoundToInt(float f) => (int)Math.Round(f);
-
-        /// <summary>1 for zero or positive, -1 for negative.</summary>
-        public static float Sign(float f)
-        {
-            return f >= 0f ? 1f : -1f;
-        }
 
         /// <summary>Wraps t into 0..length.</summary>
         public static float Repeat(float t, float length)
@@ -91,13 +57,6 @@ namespace UnityEngine
         {
             t = Repeat(t, length * 2f);
             return length - Math.Abs(t - length);
-        }
-
-        /// <summary>True when a and b differ by less than a tiny, magnitude-relative amount.</summary>
-        public static bool Approximately(float a, float b)
-        {
-            float tolerance = Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-            return Math.Abs(b - a) < tolerance;
         }
     }
 
@@ -184,43 +143,6 @@ namespace UnityEngine
                 a.g + (b.g - a.g) * t,
                 a.b + (b.b - a.b) * t,
                 a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator +(Color x, Color y)
-        {
-            return new Color(x.r + y.r, x.g + y.g, x.b + y.b, x.a + y.a);
-        }
-
-        public static Color operator -(Color x, Color y)
-        {
-            return new Color(x.r - y.r, x.g - y.g, x.b - y.b, x.a - y.a);
-        }
-
-        public static Color operator *(Color x, Color y)
-        {
-            return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a);
-        }
-
-        public static Color operator *(Color c, float f)
-        {
-            return new Color(c.r * f, c.g * f, c.b * f, c.a * f);
-        }
-
-        public static Color operator *(float f, Color c)
-        {
-            return c * f;
-        }
-
-        /// <summary>Approximate equality, as for vectors.</summary>
-        public static bool operator ==(Color x, Color y)
-        {
-            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944E-11f;
-        }
-
-        public static bool operator !=(Color x, Color y)
-        {
-            return !(x == y);
         }
 
         public static implicit operator Color32(Color c)
@@ -318,10 +240,6 @@ namespace UnityEngine
     {
         private Keyframe[] keyframes = new Keyframe[0];
 
-        public AnimationCurve()
-        {
-        }
-
         public AnimationCurve(params Keyframe[] keys)
         {
             this.keys = keys;
@@ -343,33 +261,6 @@ namespace UnityEngine
                 sorted.Sort((p, q) => p.time.CompareTo(q.time));
                 keyframes = sorted.ToArray();
             }
-        }
-
-        public int length => keyframes.Length;
-
-        public Keyframe this[int index] => keyframes[index];
-
-        /// <summary>Adds a key and returns its index, or -1 when a key already sits at that time.</summary>
-        public int AddKey(float time, float value)
-        {
-            return AddKey(new Keyframe(time, value));
-        }
-
-        public int AddKey(Keyframe key)
-        {
-            int index = 0;
-            while (index < keyframes.Length && keyframes[index].time < key.time)
-            {
-                index++;
-            }
-            if (index < keyframes.Length && keyframes[index].time == key.time)
-            {
-                return -1;
-            }
-            var list = new List<Keyframe>(keyframes);
-            list.Insert(index, key);
-            keyframes = list.ToArray();
-            return index;
         }
 
         public float Evaluate(float time)

@@ -11,7 +11,6 @@ namespace UnityEngine
     public struct Quaternion : IEquatable<Quaternion>
     {
         private const double DegToRad = Math.PI / 180.0;
-        private const double RadToDeg = 180.0 / Math.PI;
 
         public float x;
         public float y;
@@ -42,18 +41,6 @@ namespace UnityEngine
             }
         }
 
-        public void Normalize()
-        {
-            this = normalized;
-        }
-
-        /// <summary>The rotation as Euler angles in degrees, each in 0..360.</summary>
-        public Vector3 eulerAngles
-        {
-            get { return ToEuler(normalized); }
-            set { this = Euler(value); }
-        }
-
         /// <summary>Rotation by z degrees about Z, then x about X, then y about Y.</summary>
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -66,17 +53,6 @@ namespace UnityEngine
         public static Quaternion Euler(Vector3 euler)
         {
             return Euler(euler.x, euler.y, euler.z);
-        }
-
-        /// <summary>Rotation of angle degrees about axis (identity for a zero axis).</summary>
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            double length = Math.Sqrt((double)axis.x * axis.x + (double)axis.y * axis.y + (double)axis.z * axis.z);
-            if (length < 1e-12)
-            {
-                return identity;
-            }
-            return AxisRotation(angle * DegToRad, axis.x / length, axis.y / length, axis.z / length);
         }
 
         public static Quaternion LookRotation(Vector3 forward)
@@ -137,17 +113,6 @@ namespace UnityEngine
         public static float Dot(Quaternion a, Quaternion b)
         {
             return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-        }
-
-        /// <summary>Angle in degrees between two rotations.</summary>
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-            if (dot > 0.999999f)
-            {
-                return 0f;
-            }
-            return (float)(2.0 * Math.Acos(dot) * RadToDeg);
         }
 
         /// <summary>Applies rhs first, then lhs.</summary>
@@ -277,47 +242,6 @@ namespace UnityEngine
                 qz = 0.25 * s;
             }
             return new Quaternion((float)qx, (float)qy, (float)qz, (float)qw).normalized;
-        }
-
-        /// <summary>Euler angles (degrees, 0..360) of a unit quaternion, for the Z-X-Y order.</summary>
-        private static Vector3 ToEuler(Quaternion q)
-        {
-            double qx = q.x, qy = q.y, qz = q.z, qw = q.w;
-            double m00 = 1 - 2 * (qy * qy + qz * qz);
-            double m02 = 2 * (qx * qz + qw * qy);
-            double m10 = 2 * (qx * qy + qw * qz);
-            double m11 = 1 - 2 * (qx * qx + qz * qz);
-            double m12 = 2 * (qy * qz - qw * qx);
-            double m20 = 2 * (qx * qz - qw * qy);
-            double m22 = 1 - 2 * (qx * qx + qy * qy);
-
-            double sinX = Math.Clamp(-m12, -1.0, 1.0);
-            double ex, ey, ez;
-            if (Math.Abs(sinX) > 0.9999995)
-            {
-                // Looking straight up or down: yaw and roll share one axis, put it all in yaw.
-                ex = Math.Asin(sinX);
-                ey = Math.Atan2(-m20, m00);
-                ez = 0;
-            }
-            else
-            {
-                ex = Math.Asin(sinX);
-                ey = Math.Atan2(m02, m22);
-                ez = Math.Atan2(m10, m11);
-            }
-            return new Vector3(Wrap360(ex * RadToDeg), Wrap360(ey * RadToDeg), Wrap360(ez * RadToDeg));
-        }
-
-        private static float Wrap360(double degrees)
-        {
-            double d = degrees % 360.0;
-            if (d < 0)
-            {
-                d += 360.0;
-            }
-            float f = (float)d;
-            return f >= 360f ? 0f : f;
         }
     }
 }

@@ -98,14 +98,13 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A character controller: a box of (2 radius, height, 2 radius) around the object's position plus
-    /// center, moved by Move.
+    /// A character controller: a box of (2 radius, height, 2 radius) around the object's position, moved
+    /// by Move.
     /// </summary>
     public class CharacterController : Collider
     {
         private float Radius = 0.5f;
         private float Height = 2f;
-        private Vector3 Center = Vector3.zero;
         private Vector3 Velocity = Vector3.zero;
 
         public float radius
@@ -118,12 +117,6 @@ namespace UnityEngine
         {
             get { return Height; }
             set { Height = value; }
-        }
-
-        public Vector3 center
-        {
-            get { return Center; }
-            set { Center = value; }
         }
 
         /// <summary>The last Move's motion divided by that frame's deltaTime.</summary>
@@ -145,7 +138,7 @@ namespace UnityEngine
 
         internal override void GetWorldBox(out Vector3 min, out Vector3 max)
         {
-            Vector3 mid = transform.position + Center;
+            Vector3 mid = transform.position;
             Vector3 half = new Vector3(Radius, Height * 0.5f, Radius);
             min = mid - half;
             max = mid + half;
@@ -163,11 +156,7 @@ namespace UnityEngine
         FreezePositionY = 4,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = FreezePositionX | FreezePositionY | FreezePositionZ,
-        FreezeRotation = FreezeRotationX | FreezeRotationY | FreezeRotationZ,
-        FreezeAll = FreezePosition | FreezeRotation
+        FreezeRotationZ = 64
     }
 
     /// <summary>
@@ -178,8 +167,6 @@ namespace UnityEngine
         private Vector3 Velocity = Vector3.zero;
         private float Mass = 1f;
         private RigidbodyConstraints Constraints = RigidbodyConstraints.None;
-        private bool IsKinematic;
-        private bool UseGravity = true;
 
         public Vector3 velocity
         {
@@ -199,37 +186,15 @@ namespace UnityEngine
             set { Constraints = value; }
         }
 
-        /// <summary>A kinematic body is not moved by its velocity and ignores forces.</summary>
-        public bool isKinematic
-        {
-            get { return IsKinematic; }
-            set { IsKinematic = value; }
-        }
-
-        /// <summary>Kept as state only: the stand-in applies no gravity.</summary>
-        public bool useGravity
-        {
-            get { return UseGravity; }
-            set { UseGravity = value; }
-        }
-
         /// <summary>A force over one fixed step (0.02 s): velocity += force / mass * 0.02.</summary>
         public void AddForce(Vector3 force)
         {
-            if (IsKinematic)
-            {
-                return;
-            }
             Velocity = Velocity + force / Mass * 0.02f;
         }
 
         /// <summary>Moves the object by velocity * dt, holding the frozen axes.</summary>
         internal void StepMove(float dt)
         {
-            if (IsKinematic)
-            {
-                return;
-            }
             Vector3 delta = Velocity * dt;
             if ((Constraints & RigidbodyConstraints.FreezePositionX) != 0)
             {
@@ -256,32 +221,15 @@ namespace UnityEngine
     public class Collision
     {
         private readonly Collider Other;
-        private readonly Rigidbody OtherBody;
 
         internal Collision(Collider other)
         {
             Other = other;
-            OtherBody = other.attachedRigidbody;
-        }
-
-        public Collider collider
-        {
-            get { return Other; }
         }
 
         public GameObject gameObject
         {
             get { return Other.gameObject; }
-        }
-
-        public Transform transform
-        {
-            get { return Other.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return OtherBody; }
         }
     }
 
@@ -292,15 +240,11 @@ namespace UnityEngine
     {
         private Collider HitCollider;
         private Vector3 HitPoint;
-        private Vector3 HitNormal;
-        private float HitDistance;
 
-        internal RaycastHit(Collider collider, Vector3 point, Vector3 normal, float distance)
+        internal RaycastHit(Collider collider, Vector3 point)
         {
             HitCollider = collider;
             HitPoint = point;
-            HitNormal = normal;
-            HitDistance = distance;
         }
 
         public Collider collider
@@ -313,33 +257,9 @@ namespace UnityEngine
             get { return HitPoint; }
         }
 
-        public Vector3 normal
-        {
-            get { return HitNormal; }
-        }
-
-        public float distance
-        {
-            get { return HitDistance; }
-        }
-
         public Rigidbody rigidbody
         {
             get { return HitCollider != null ? HitCollider.attachedRigidbody : null; }
-        }
-
-        /// <summary>The hit Rigidbody's transform, or the collider's when it has none.</summary>
-        public Transform transform
-        {
-            get
-            {
-                if (HitCollider == null)
-                {
-                    return null;
-                }
-                Rigidbody body = HitCollider.attachedRigidbody;
-                return body != null ? body.transform : HitCollider.transform;
-            }
         }
     }
 }

@@ -251,21 +251,7 @@ namespace UnityEngine
                     continue;
                 }
                 best = enter;
-                Vector3 normal = Vector3.zero;
-                float sign = Axis(direction, enterAxis) > 0f ? -1f : 1f;
-                if (enterAxis == 0)
-                {
-                    normal.x = sign;
-                }
-                else if (enterAxis == 1)
-                {
-                    normal.y = sign;
-                }
-                else
-                {
-                    normal.z = sign;
-                }
-                hitInfo = new RaycastHit(collider, origin + direction * enter, normal, enter);
+                hitInfo = new RaycastHit(collider, origin + direction * enter);
                 hitAny = true;
             }
             return hitAny;

@@ -102,23 +102,6 @@ namespace UnityEngine
                 Shared = value;
             }
         }
-
-        public Material sharedMaterial
-        {
-            get { return Shared; }
-            set
-            {
-                Shared = value;
-                Instance = null;
-            }
-        }
-    }
-
-    /// <summary>
-    /// Renderer of a static mesh; state only.
-    /// </summary>
-    public class MeshRenderer : Renderer
-    {
     }
 
     /// <summary>
@@ -239,8 +222,7 @@ namespace UnityEngine
     /// </summary>
     public enum CursorMode
     {
-        Auto,
-        ForceSoftware
+        Auto
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ namespace UnityEngine.UI
     }
 
     /// <summary>
-    /// A slider: value kept within minValue..maxValue (0..1 by default), rounded when wholeNumbers;
+    /// A slider: value kept within 0..maxValue (maxValue 1 by default), rounded when wholeNumbers;
     /// onValueChanged fires only when setting changes the value.
     /// </summary>
     public class Slider : Selectable
@@ -76,7 +76,6 @@ namespace UnityEngine.UI
         }
 
         private float current;
-        private float min;
         private float max = 1f;
         private bool whole;
         private SliderEvent changed = new SliderEvent();
@@ -85,16 +84,6 @@ namespace UnityEngine.UI
         {
             get { return changed; }
             set { changed = value; }
-        }
-
-        public float minValue
-        {
-            get { return min; }
-            set
-            {
-                min = value;
-                Set(current);
-            }
         }
 
         public float maxValue
@@ -125,7 +114,7 @@ namespace UnityEngine.UI
 
         private void Set(float input)
         {
-            float next = input < min ? min : (input > max ? max : input);
+            float next = input < 0f ? 0f : (input > max ? max : input);
             if (whole)
             {
                 next = (float)Math.Round(next);
