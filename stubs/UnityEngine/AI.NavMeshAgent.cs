@@ -9,30 +9,15 @@ namespace UnityEngine.AI
     /// </summary>
     public class NavMeshAgent : Behaviour
     {
-        private float Speed = 3.5f;
-        private float StoppingDistance;
-        private bool IsStopped;
         private bool HasDestination;
         private Vector3 Destination;
 
-        public float speed
-        {
-            get { return Speed; }
-            set { Speed = value; }
-        }
+        public float speed { get; set; } = 3.5f;
 
-        public float stoppingDistance
-        {
-            get { return StoppingDistance; }
-            set { StoppingDistance = value; }
-        }
+        public float stoppingDistance { get; set; }
 
         /// <summary>While true the agent keeps its destination but does not move.</summary>
-        public bool isStopped
-        {
-            get { return IsStopped; }
-            set { IsStopped = value; }
-        }
+        public bool isStopped { get; set; }
 
         public Vector3 destination
         {
@@ -57,11 +42,11 @@ namespace UnityEngine.AI
             Vector3 position = transform.position;
             Vector3 toGoal = Destination - position;
             float distance = toGoal.magnitude;
-            if (IsStopped || distance <= StoppingDistance || distance == 0f || Speed <= 0f || dt <= 0f)
+            if (isStopped || distance <= stoppingDistance || distance == 0f || speed <= 0f || dt <= 0f)
             {
                 return;
             }
-            float step = Math.Min(Speed * dt, distance);
+            float step = Math.Min(speed * dt, distance);
             Vector3 way = toGoal / distance;
             transform.position = position + way * step;
             Vector3 flat = new Vector3(way.x, 0f, way.z);

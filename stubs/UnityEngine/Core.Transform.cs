@@ -9,45 +9,30 @@ namespace UnityEngine
     /// </summary>
     public sealed class Transform : Component, IEnumerable
     {
-        private Vector3 LocalPosition = Vector3.zero;
-        private Quaternion LocalRotation = Quaternion.identity;
-        private Vector3 LocalScale = Vector3.one;
         private Transform Parent;
         private readonly List<Transform> Children = new List<Transform>();
 
-        public Vector3 localPosition
-        {
-            get { return LocalPosition; }
-            set { LocalPosition = value; }
-        }
+        public Vector3 localPosition { get; set; } = Vector3.zero;
 
-        public Quaternion localRotation
-        {
-            get { return LocalRotation; }
-            set { LocalRotation = value; }
-        }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-        public Vector3 localScale
-        {
-            get { return LocalScale; }
-            set { LocalScale = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 lossyScale
         {
-            get { return Parent == null ? LocalScale : Vector3.Scale(Parent.lossyScale, LocalScale); }
+            get { return Parent == null ? localScale : Vector3.Scale(Parent.lossyScale, localScale); }
         }
 
         public Vector3 position
         {
-            get { return Parent == null ? LocalPosition : Parent.TransformPoint(LocalPosition); }
-            set { LocalPosition = Parent == null ? value : Parent.InverseTransformPoint(value); }
+            get { return Parent == null ? localPosition : Parent.TransformPoint(localPosition); }
+            set { localPosition = Parent == null ? value : Parent.InverseTransformPoint(value); }
         }
 
         public Quaternion rotation
         {
-            get { return Parent == null ? LocalRotation : Parent.rotation * LocalRotation; }
-            set { LocalRotation = Parent == null ? value : Quaternion.Inverse(Parent.rotation) * value; }
+            get { return Parent == null ? localRotation : Parent.rotation * localRotation; }
+            set { localRotation = Parent == null ? value : Quaternion.Inverse(Parent.rotation) * value; }
         }
 
         public Vector3 forward
@@ -127,7 +112,7 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
                 Vector3 parentScale = Parent == null ? Vector3.one : Parent.lossyScale;
-                LocalScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
+                localScale = new Vector3(worldScale.x / parentScale.x, worldScale.y / parentScale.y, worldScale.z / parentScale.z);
             }
             World.ParentChanged(gameObject, wasActive);
         }

@@ -8,21 +8,10 @@ namespace UnityEngine
     /// </summary>
     public class Collider : Component
     {
-        private bool Enabled = true;
-        private bool IsTrigger;
-
         /// <summary>A disabled collider takes no part in overlaps or queries.</summary>
-        public bool enabled
-        {
-            get { return Enabled; }
-            set { Enabled = value; }
-        }
+        public bool enabled { get; set; } = true;
 
-        public bool isTrigger
-        {
-            get { return IsTrigger; }
-            set { IsTrigger = value; }
-        }
+        public bool isTrigger { get; set; }
 
         /// <summary>The Rigidbody on this collider's object or the nearest one up its parents.</summary>
         public Rigidbody attachedRigidbody
@@ -44,7 +33,7 @@ namespace UnityEngine
         /// <summary>True when the collider is enabled, not destroyed, and its object is in the scene and active.</summary>
         internal bool TakesPart
         {
-            get { return Enabled && !IsDestroyed && gameObject.IsLive && gameObject.activeInHierarchy; }
+            get { return enabled && !IsDestroyed && gameObject.IsLive && gameObject.activeInHierarchy; }
         }
 
         /// <summary>The collider's world box; the base collider is an empty box at its object.</summary>
@@ -71,26 +60,15 @@ namespace UnityEngine
     /// </summary>
     public class BoxCollider : Collider
     {
-        private Vector3 Center = Vector3.zero;
-        private Vector3 Size = Vector3.one;
+        public Vector3 center { get; set; } = Vector3.zero;
 
-        public Vector3 center
-        {
-            get { return Center; }
-            set { Center = value; }
-        }
-
-        public Vector3 size
-        {
-            get { return Size; }
-            set { Size = value; }
-        }
+        public Vector3 size { get; set; } = Vector3.one;
 
         internal override void GetWorldBox(out Vector3 min, out Vector3 max)
         {
             Vector3 scale = LossyScale(transform);
-            Vector3 mid = transform.position + Vector3.Scale(Center, scale);
-            Vector3 scaled = Vector3.Scale(Size, scale);
+            Vector3 mid = transform.position + Vector3.Scale(center, scale);
+            Vector3 scaled = Vector3.Scale(size, scale);
             Vector3 half = new Vector3(Math.Abs(scaled.x), Math.Abs(scaled.y), Math.Abs(scaled.z)) * 0.5f;
             min = mid - half;
             max = mid + half;
@@ -103,21 +81,11 @@ namespace UnityEngine
     /// </summary>
     public class CharacterController : Collider
     {
-        private float Radius = 0.5f;
-        private float Height = 2f;
         private Vector3 Velocity = Vector3.zero;
 
-        public float radius
-        {
-            get { return Radius; }
-            set { Radius = value; }
-        }
+        public float radius { get; set; } = 0.5f;
 
-        public float height
-        {
-            get { return Height; }
-            set { Height = value; }
-        }
+        public float height { get; set; } = 2f;
 
         /// <summary>The last Move's motion divided by that frame's deltaTime.</summary>
         public Vector3 velocity
@@ -139,7 +107,7 @@ namespace UnityEngine
         internal override void GetWorldBox(out Vector3 min, out Vector3 max)
         {
             Vector3 mid = transform.position;
-            Vector3 half = new Vector3(Radius, Height * 0.5f, Radius);
+            Vector3 half = new Vector3(radius, height * 0.5f, radius);
             min = mid - half;
             max = mid + half;
         }
@@ -164,47 +132,31 @@ namespace UnityEngine
     /// </summary>
     public class Rigidbody : Component
     {
-        private Vector3 Velocity = Vector3.zero;
-        private float Mass = 1f;
-        private RigidbodyConstraints Constraints = RigidbodyConstraints.None;
+        public Vector3 velocity { get; set; } = Vector3.zero;
 
-        public Vector3 velocity
-        {
-            get { return Velocity; }
-            set { Velocity = value; }
-        }
+        public float mass { get; set; } = 1f;
 
-        public float mass
-        {
-            get { return Mass; }
-            set { Mass = value; }
-        }
-
-        public RigidbodyConstraints constraints
-        {
-            get { return Constraints; }
-            set { Constraints = value; }
-        }
+        public RigidbodyConstraints constraints { get; set; } = RigidbodyConstraints.None;
 
         /// <summary>A force over one fixed step (0.02 s): velocity += force / mass * 0.02.</summary>
         public void AddForce(Vector3 force)
         {
-            Velocity = Velocity + force / Mass * 0.02f;
+            velocity = velocity + force / mass * 0.02f;
         }
 
         /// <summary>Moves the object by velocity * dt, holding the frozen axes.</summary>
         internal void StepMove(float dt)
         {
-            Vector3 delta = Velocity * dt;
-            if ((Constraints & RigidbodyConstraints.FreezePositionX) != 0)
+            Vector3 delta = velocity * dt;
+            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0)
             {
                 delta.x = 0f;
             }
-            if ((Constraints & RigidbodyConstraints.FreezePositionY) != 0)
+            if ((constraints & RigidbodyConstraints.FreezePositionY) != 0)
             {
                 delta.y = 0f;
             }
-            if ((Constraints & RigidbodyConstraints.FreezePositionZ) != 0)
+            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0)
             {
                 delta.z = 0f;
             }

@@ -7,13 +7,7 @@ namespace UnityEngine.UI
     /// <summary>Base of the drawn UI elements: state only (a colour, white by default).</summary>
     public class Graphic : Behaviour
     {
-        private Color graphicColor = new Color(1f, 1f, 1f, 1f);
-
-        public Color color
-        {
-            get { return graphicColor; }
-            set { graphicColor = value; }
-        }
+        public Color color { get; set; } = new Color(1f, 1f, 1f, 1f);
     }
 
     /// <summary>A UI image; fillAmount (full by default) is clamped to 0..1.</summary>
@@ -31,13 +25,7 @@ namespace UnityEngine.UI
     /// <summary>A UI label holding a string.</summary>
     public class Text : Graphic
     {
-        private string content = "";
-
-        public string text
-        {
-            get { return content; }
-            set { content = value; }
-        }
+        public string text { get; set; } = "";
     }
 
     /// <summary>Base of the UI controls the user interacts with.</summary>
@@ -54,13 +42,7 @@ namespace UnityEngine.UI
         {
         }
 
-        private ButtonClickedEvent clicked = new ButtonClickedEvent();
-
-        public ButtonClickedEvent onClick
-        {
-            get { return clicked; }
-            set { clicked = value; }
-        }
+        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
     }
 
     /// <summary>
@@ -78,13 +60,8 @@ namespace UnityEngine.UI
         private float current;
         private float max = 1f;
         private bool whole;
-        private SliderEvent changed = new SliderEvent();
 
-        public SliderEvent onValueChanged
-        {
-            get { return changed; }
-            set { changed = value; }
-        }
+        public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
         public float maxValue
         {
@@ -124,7 +101,7 @@ namespace UnityEngine.UI
                 return;
             }
             current = next;
-            changed.Invoke(next);
+            onValueChanged.Invoke(next);
         }
     }
 
@@ -138,13 +115,8 @@ namespace UnityEngine.UI
         }
 
         private int selected;
-        private DropdownEvent changed = new DropdownEvent();
 
-        public DropdownEvent onValueChanged
-        {
-            get { return changed; }
-            set { changed = value; }
-        }
+        public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
 
         public int value
         {
@@ -156,7 +128,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 selected = value;
-                changed.Invoke(value);
+                onValueChanged.Invoke(value);
             }
         }
     }
@@ -171,13 +143,8 @@ namespace UnityEngine.UI
         }
 
         private bool on;
-        private ToggleEvent changed = new ToggleEvent();
 
-        public ToggleEvent onValueChanged
-        {
-            get { return changed; }
-            set { changed = value; }
-        }
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
 
         public bool isOn
         {
@@ -189,7 +156,7 @@ namespace UnityEngine.UI
                     return;
                 }
                 on = value;
-                changed.Invoke(value);
+                onValueChanged.Invoke(value);
             }
         }
 
