@@ -90,6 +90,8 @@ public class AIBehavior_Jack : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
+        // Read by Charge as its timeout.
+        chargeCooldown += Time.deltaTime;
 	if (!Audio)
 	{
 	    Audio = FindObjectOfType<AudioManager>();
@@ -332,7 +334,7 @@ public class AIBehavior_Jack : MonoBehaviour
         Controller.GetNavigation().speed = ChargeSpeed; 
         Controller.GetNavigation().SetDestination(Destination); 
         // The timeout is re-rolled each frame the condition is checked, between 2.8 and 4.85
-        // seconds. chargeCooldown is reset in ReadyCharge but not advanced in the shown code.
+        // seconds. chargeCooldown is reset in ReadyCharge and advanced in Update.
         yield return new WaitUntil(() => bColliding || chargeCooldown >= Random.Range(2.8f, 4.85f));
         if (bColliding && bColliding.CompareTag("Player"))
         {

@@ -210,9 +210,15 @@ public class AIBehavior_Shade : MonoBehaviour
 
     /// <summary>
     /// Raising DecaySpeed by 0.1 is undone by the matching 0.1 subtraction in StopSappingPlayer.
+    /// A shade already sapping starts no second drain.
     /// </summary>
     IEnumerator StartSappingPlayer()
     {
+        if (bSapping)
+        {
+            yield break;
+        }
+        bSapping = true;
         flashlight.spooked = true;
         slowBeam.enabled = true;
         slowBeam.SetPosition(0, slowBeam_Origin.position);
@@ -253,15 +259,19 @@ public class AIBehavior_Shade : MonoBehaviour
     }
 
     /// <summary>
-    /// Also called from death and StopSapping, so every call lowers DecaySpeed by 0.1 whether or
-    /// not sapping raised it.
+    /// Also called from death and StopSapping; the flashlight is restored only if this shade's
+    /// drain actually started (bSapping).
     /// </summary>
     IEnumerator StopSappingPlayer()
     {
         Audio.ChangeLoop("Spooked", false);
         Audio.Stop("Spooked");
-        flashlight.DecaySpeed -= 0.1f;
-        flashlight.spooked = false;
+        if (bSapping)
+        {
+            bSapping = false;
+            flashlight.DecaySpeed -= 0.1f;
+            flashlight.spooked = false;
+        }
         slowBeam.enabled = false;
         yield break;
     }

@@ -66,7 +66,8 @@ public class AudioManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts the named sound from silence and raises it to Volume over Seconds.
+    /// Starts the named sound from silence and raises it over Seconds to its own level scaled by
+    /// Volume, given on the options' 0-100 scale.
     /// </summary>
     /// <param name="Name"></param>
     /// <param name="Seconds"></param>
@@ -76,7 +77,7 @@ public class AudioManager : MonoBehaviour
         AudioSource Source = Find(Name);
         if (Source != null)
         {
-            StartCoroutine(FadeInSound(Source, Seconds, Volume));
+            StartCoroutine(FadeInSound(Source, Seconds, Array.Find(Sounds, s => s.source == Source).volume * Volume / 100f));
         }
     }
 

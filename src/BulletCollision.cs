@@ -1,17 +1,40 @@
 using UnityEngine;
 
 /// <summary>
-/// Sits on bullet and blast prefabs; the gun that spawns one sets Owner. A hit deals the owner's
-/// current weapon's actualDamage to the other side, never to the owner's own.
+/// Sits on bullet and blast prefabs; the gun that spawns one sets Owner. A hit deals the
+/// actualDamage and DType that the owner's active weapon had when the shot was fired to the other
+/// side, never to the owner's own, even if that weapon was switched or its owner died since.
+/// Trigger volumes are flown through.
 /// </summary>
 public class BulletCollision : MonoBehaviour
 {
-    // Set by the gun right after Instantiate.
-    public GameObject Owner;
+    private GameObject owner;
+    private string OwnerTag;
+    private float Damage;
+    private DamageType DType;
+
+    // Set by the gun right after Instantiate: the damage, type and side are taken then.
+    public GameObject Owner
+    {
+        get { return owner; }
+        set
+        {
+            owner = value;
+            OwnerTag = value.tag;
+            // The active weapon under the owner: a Weapon, or else the LaserGun.
+            Weapon OwnerWeapon = value.GetComponentInChildren<Weapon>();
+            LaserGun OwnerLaser = value.GetComponentInChildren<LaserGun>();
+            Damage = OwnerWeapon ? OwnerWeapon.actualDamage : OwnerLaser.actualDamage;
+            DType = OwnerWeapon ? OwnerWeapon.DType : OwnerLaser.DType;
+        }
+    }
 
     private void OnTriggerEnter(Collider other)
     {
-        Hit(other.gameObject);
+        if (!other.isTrigger)
+        {
+            Hit(other.gameObject);
+        }
     }
 
     private void OnCollisionEnter(Collision collision)
@@ -28,18 +51,12 @@ public class BulletCollision : MonoBehaviour
     /// <param name="Other"></param>
     private void Hit(GameObject Other)
     {
-        if (Other.CompareTag(Owner.tag) || Other.GetComponentInParent<BulletCollision>())
+        if (Other.CompareTag(OwnerTag) || Other.GetComponentInParent<BulletCollision>())
         {
             return;
         }
 
-        // The active weapon under the owner: a Weapon, or else the LaserGun.
-        Weapon OwnerWeapon = Owner.GetComponentInChildren<Weapon>();
-        LaserGun OwnerLaser = Owner.GetComponentInChildren<LaserGun>();
-        float Damage = OwnerWeapon ? OwnerWeapon.actualDamage : OwnerLaser.actualDamage;
-        DamageType DType = OwnerWeapon ? OwnerWeapon.DType : OwnerLaser.DType;
-
-        if (Other.CompareTag("Enemy") && Owner.CompareTag("Player"))
+        if (Other.CompareTag("Enemy") && OwnerTag == "Player")
         {
             Other.GetComponent<EnemyController>().ApplyDamage(Damage, Owner, DType);
         }
@@ -47,7 +64,7 @@ public class BulletCollision : MonoBehaviour
         {
             Other.GetComponent<ExplosiveBarrel>().ApplyDamage(Damage, Owner, DType);
         }
-        else if (Other.CompareTag("Player") && Owner.CompareTag("Enemy"))
+        else if (Other.CompareTag("Player") && OwnerTag == "Enemy")
         {
             Other.GetComponent<PlayerController>().ApplyDamage(Damage, Owner, DType);
         }

@@ -59,10 +59,13 @@ public class CameraShake : MonoBehaviour
         // Out is divided by the duration before subtracting, so for a duration of 1 and Out 0.4
         // this gives 0.6.
         float EaseOutTime = StartDuration - Out / StartDuration;
+        float LastTick = Time.time;
 
         while (Duration > 0f && bEnabled)
         {
-            Duration -= Time.deltaTime;
+            // Counts the time actually waited since the last tick.
+            Duration -= Time.time - LastTick;
+            LastTick = Time.time;
 
             // Random offset within the allowed range on each axis.
             Vector3 offset = new Vector3(Random.Range(-X, X), Random.Range(-Y, Y), Random.Range(-Z, Z));
@@ -80,7 +83,11 @@ public class CameraShake : MonoBehaviour
             else if (Duration <= EaseOutTime)
             {
                 // Ease out
-                transform.localPosition = CameraScript.GetFinalPosition() + offset * Strength * (Duration / EaseOutTime);
+                Vector3 target = CameraScript.GetFinalPosition() + offset * Strength * (Duration / EaseOutTime);
+                if (float.IsFinite(target.x) && float.IsFinite(target.y) && float.IsFinite(target.z))
+                {
+                    transform.localPosition = target;
+                }
             }
             else
             {

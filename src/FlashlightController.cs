@@ -84,6 +84,7 @@ public class FlashlightController : MonoBehaviour
         while (isActiveAndEnabled)
         {
             int proximity = 0;
+            List<Collider> seen = new List<Collider>();
             Collider[] overlap = Physics.OverlapSphere(gameObject.transform.position, Range);
             foreach (Collider Actor in overlap)
             {
@@ -95,6 +96,7 @@ public class FlashlightController : MonoBehaviour
                     && Actor.gameObject.GetComponent<FlashlightAgent>())
                 {
                     proximity++;
+                    seen.Add(Actor);
                 }
             }
             if (proximity > 0)
@@ -107,9 +109,7 @@ public class FlashlightController : MonoBehaviour
 
             if (proximity > 0)
             {
-                // The whole overlap is kept, not only the counted enemies. CheckForObject
-                // therefore matches any collider inside Range while at least one enemy is seen.
-                EnemiesInRange = overlap;
+                EnemiesInRange = seen.ToArray();
             } else
             {
                 EnemiesInRange = null;

@@ -16,7 +16,6 @@ public class OnScreenText : MonoBehaviour
     private Camera PlayerCamera;
     private List<string> Hints;
     private List<KeyCode> ContinueKeys;
-    private GameObject CurrentTip;
 
     // Start is called before the first frame update
     void Start()
@@ -78,7 +77,8 @@ public class OnScreenText : MonoBehaviour
             int Counter = 0;
             foreach (string Hint in Hints)
             {
-                CurrentTip = Instantiate(CanvasContainer);
+                // Each run keeps its own tip, so overlapping runs do not remove each other's.
+                GameObject CurrentTip = Instantiate(CanvasContainer);
                 TutorialTipScript TutScript = CurrentTip.GetComponent<TutorialTipScript>();
                 // Hint i uses ContinueKeys[i] if present, otherwise KeyCode.None.
                 if (ContinueKeys.Count <= Counter)

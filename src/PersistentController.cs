@@ -130,7 +130,11 @@ public class PersistentController : MonoBehaviour
         CompletedLevels = PController.CompletedLevels;
 
         UnityEngine.SceneManagement.Scene CurrentScene = UnityEngine.SceneManagement.SceneManager.GetActiveScene();
-        
+        // An objective belongs to the scene it was recorded in.
+        if (SceneName != CurrentScene.name)
+        {
+            ObjectiveLocation = Vector3.zero;
+        }
         SceneName = CurrentScene.name;
 
         DifficultySetting = PController.DifficultySetting;

@@ -174,6 +174,9 @@ public class BossTests : GameTest
         Assert.True(Torch.spooked && beam.enabled);
         Assert.Equal(0.6f, Torch.DecaySpeed, 4);
         Assert.InRange(beam.GetPosition(1).z, Player.transform.position.z, shade.transform.position.z);
+        Walk(1f, 1.1f);
+        Walk(-1f, 1.1f);
+        Assert.Equal(0.6f, Torch.DecaySpeed, 4);
         Walk(-1f, 1.2f);
         Assert.False(Torch.spooked || beam.enabled);
         Assert.Equal(0.5f, Torch.DecaySpeed, 4);
@@ -185,7 +188,6 @@ public class BossTests : GameTest
         Face(-1f);
         GameObject shade = Shade(0f, 5f);
         LineRenderer beam = shade.GetComponent<LineRenderer>();
-        // Off the sap loop's 0.1 s tick: dying on a tick frame also ends the loop (the documented double stop).
         Host.RunSeconds(0.95f);
         Assert.True(Torch.spooked && beam.enabled);
         shade.GetComponent<EnemyController>().ApplyDamage(500f, Player.gameObject);
@@ -209,12 +211,12 @@ public class BossTests : GameTest
             Host.SetField(controller, "Spawners", new GameObject[0]);
             Stage.Child(room, "Trigger").AddComponent<DeletableSubObject>();
         });
-        GameObject[] shades = { Shade(-1f, 5f), Shade(1f, 5f) };
+        GameObject[] shades = { Shade(-1f, 5f), Shade(1f, 5f), Shade(0f, -8f) };
         Host.RunSeconds(0.5f);
         Assert.Equal(0.7f, Torch.DecaySpeed, 4);
         Walk(-1f, 0.5f);
         Assert.True(Sfx("RoundEnd").isPlaying);
-        Assert.False(shades[0] || shades[1] || Torch.spooked);
+        Assert.False(shades[0] || shades[1] || shades[2] || Torch.spooked);
         Assert.Equal(0.5f, Torch.DecaySpeed, 4);
     }
 
@@ -280,6 +282,13 @@ public class BossTests : GameTest
         RunUntil(() => voice.isPlaying && voice.clip.name == "jack3", 2f);
         animator.Play("Char / Box - End");
         RunUntil(() => voice.clip.name == "jack4", 1.5f);
+        NavMeshAgent nav = jack.GetComponent<NavMeshAgent>();
+        RunUntil(() => nav.speed == 10f, 3f);
+        float health = Player.CurrentHealth;
+        // Sidesteps the charge, which then ends on its timeout.
+        Player.transform.position += Vector3.right * 4f;
+        RunUntil(() => nav.speed == 3f, 5f);
+        Assert.True(Player.CurrentHealth >= health);
     }
 
     [Fact]

@@ -83,7 +83,7 @@ public class CameraTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void ShakeMovesTheCameraOffItsPositionOnlyWhileEnabledAndPutsItBack(bool enabled)
+    public void ShakeMovesTheCameraOffItsPositionOnlyWhileEnabledForItsDurationAndPutsItBack(bool enabled)
     {
         LoadPlayerScene();
         Host.SetField(Cam().GetComponent<PlayerCamera>(), "CameraSpeed", 0f);
@@ -98,8 +98,15 @@ public class CameraTests : GameTest
             moved = Mathf.Max(moved, Vector3.Distance(rest, Cam().position));
         }
         Assert.Equal(enabled, moved > 0.02f);
-        Host.RunSeconds(3f);
+        Host.RunSeconds(0.1f);
         Assert.True(rest == Cam().position);
+        // The rifle's shake: its ease-out starts at the end (EaseOutTime 0).
+        shake.ScreenShake(0.2f, 0.5f, 0.02f, 0f, 0.25f);
+        for (int i = 0; i < 40; i++)
+        {
+            Host.RunFrame();
+            Assert.True(float.IsFinite(Cam().position.x), Cam().position.ToString());
+        }
     }
 
     [Fact]
@@ -191,12 +198,13 @@ public class CameraTests : GameTest
     [InlineData(5f, 5f, true, false)]
     [InlineData(0f, 10.3f, true, false)]
     [InlineData(0f, 5f, false, false)]
-    public void FlashlightSeesEnemiesWithAnAgentInItsCone(float x, float z, bool agent, bool seen)
+    public void FlashlightSeesOnlyEnemiesWithAnAgentInItsCone(float x, float z, bool agent, bool seen)
     {
         PlayerController player = LoadPlayerScene();
         GameObject enemy = null;
         Host.Build(() =>
         {
+            Box("Lit", player.transform.position + new Vector3(0f, 0f, 3f), Vector3.one).AddComponent<FlashlightAgent>().tag = "Enemy";
             enemy = Box("Enemy", player.transform.position + new Vector3(x, 0f, z), Vector3.one);
             enemy.tag = "Enemy";
             if (agent)

@@ -48,16 +48,20 @@ public class InterfaceTests : GameTest
 
     // J33 Tips
     [Fact]
-    public void TimedTipShowsWithInputAllowedForSixSecondsAndTutorialTipsNotWhileOff()
+    public void TimedTipsShowWithInputAllowedForTheirOwnSixSecondsAndTutorialTipsNotWhileOff()
     {
         PlayerController player = LoadPlayerScene();
         player.GetComponent<OnScreenText>().RunTips("T", true);
         Assert.Null(TipText());
         player.GetComponent<OnScreenText>().RunTips("A");
         Assert.Equal(("A", true), (TipText(), player.GetAllowInput()));
-        Host.RunSeconds(5.9f);
-        Assert.Equal("A", TipText());
+        Host.RunSeconds(2f);
+        player.GetComponent<OnScreenText>().RunTips("B");
+        Host.RunSeconds(3.9f);
+        Assert.Equal(2, Object.FindObjectsOfType<TutorialTipScript>().Length);
         Host.RunSeconds(0.2f);
+        Assert.Equal("B", TipText());
+        Host.RunSeconds(2f);
         Assert.Null(TipText());
     }
 
@@ -337,9 +341,9 @@ public class InterfaceTests : GameTest
     }
 
     [Fact]
-    public void FadeOutReachesSilenceAndFadeInTheGivenLevel()
+    public void FadeOutReachesSilenceAndFadeInTheOptionsLevelOfTheSound()
     {
-        AudioManager audio = LoadAudio();
+        AudioManager audio = LoadAudio(() => Array.Find((Sound[])Host.GetField(Find<AudioManager>(), "Sounds"), s => s.name == "jackMusic").volume = 0.8f);
         AudioSource music = Source(audio, "jackMusic");
         audio.ChangeLoop("jackMusic", true);
         audio.PlayMusic("jackMusic");
@@ -348,10 +352,10 @@ public class InterfaceTests : GameTest
         Assert.InRange(music.volume, 0.4f, 0.6f);
         Host.RunSeconds(1.1f);
         Assert.False(music.isPlaying);
-        audio.FadeIn("jackMusic", 1f, 0.6f);
+        audio.FadeIn("jackMusic", 1f, 60f);
         Assert.Equal((0f, true), (music.volume, music.isPlaying));
         Host.RunSeconds(1.1f);
-        Assert.Equal(0.6f, music.volume);
+        Assert.Equal(0.48f, music.volume, 5);
     }
 
     [Fact]

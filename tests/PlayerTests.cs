@@ -222,7 +222,7 @@ public class PlayerTests : GameTest
     }
 
     [Fact]
-    public void ASaveSurvivesAReloadThatRestoresItAndSpawnsThePlayerAtTheObjective()
+    public void ASaveSurvivesAReloadThatRestoresItAndSpawnsThePlayerAtTheObjectiveOfThatSceneOnly()
     {
         PlayerController player = Load(p =>
         {
@@ -249,6 +249,11 @@ public class PlayerTests : GameTest
         Assert.Equal(165f, player.MaximumHealth);
         Enter(player, At(30f));
         Assert.Equal(300f, player.MaximumHealth);
+
+        Host.RegisterScene("Arena", () => Stage.PlayerScene().transform.position = new Vector3(7f, 0f, 7f));
+        SceneManager.LoadScene("Arena");
+        Host.RunSeconds(2f / 60f);
+        Assert.Equal(new Vector3(7f, 0f, 7f), GameObject.FindWithTag("Player").transform.position);
     }
 
     [Fact]
@@ -349,5 +354,24 @@ public class PlayerTests : GameTest
         Assert.Equal(4f, player.BaseSpeed);
         Assert.Equal(10f, player.ApplyDamage(10f, null));
         Assert.All(pickups, p => Assert.False(p.activeSelf));
+    }
+
+    [Fact]
+    public void HeartsDroppedByEnemiesKilledBesideThePlayerHealIt()
+    {
+        PlayerController player = Load();
+        player.ApplyDamage(60f, null);
+        GameObject heart = Stage.Prefab("Heart", typeof(BoxCollider), typeof(Powerup_Controller));
+        heart.GetComponent<BoxCollider>().isTrigger = true;
+        GameObject prefab = Stage.Enemy("Bunny", typeof(AIBehavior_Zombunny));
+        Host.SetField(prefab.GetComponent<EnemyController>(), "PickupHeart", heart);
+        Host.SetField(prefab.GetComponent<EnemyController>(), "HeartChance", 100);
+        EnemyController[] foes = new[] { 1f, -1f }.Select(x => UnityEngine.Object.Instantiate(prefab, At(x), Quaternion.identity).GetComponent<EnemyController>()).ToArray();
+        Host.RunFrame();
+        Array.ForEach(foes, f => f.ApplyDamage(100f, null));
+        Host.RunSeconds(0.1f);
+        Assert.Equal(130f, player.CurrentHealth);
+        Assert.Empty(UnityEngine.Object.FindObjectsOfType<Powerup_Controller>());
+        Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
     }
 }

@@ -228,12 +228,16 @@ public class WeaponTests : GameTest
     [Theory]
     [InlineData(true)]
     [InlineData(false)]
-    public void PlayersBulletDamagesTheEnemyOrBarrelItHitsAndIsGone(bool enemy)
+    public void PlayersBulletFliesThroughATriggerAndDamagesTheEnemyOrBarrelWithItsGunAfterASwitch(bool enemy)
     {
         PlayerController player = Scene();
         Component target = enemy ? Foe(Ahead(player, 4f)) : Barrel(Ahead(player, 4f), 100f);
+        var pad = new GameObject("Pad");
+        pad.transform.position = Ahead(player, 2f);
+        pad.AddComponent<BoxCollider>().isTrigger = true;
         Host.RunFrame();
         Shoot();
+        Press(KeyCode.Alpha2);
         Host.RunSeconds(1f);
         Assert.Equal(90f, enemy ? ((EnemyController)target).GetHealth() : Strength((ExplosiveBarrel)target));
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<BulletCollision>());
@@ -241,11 +245,16 @@ public class WeaponTests : GameTest
     }
 
     [Fact]
-    public void EnemysBulletPassesAnotherEnemyAndHurtsThePlayer()
+    public void EnemysBulletPassesAnotherEnemyAndHurtsThePlayerAfterItsGunnerDied()
     {
         PlayerController player = Scene();
         EnemyController bystander = Foe(Ahead(player, 2.5f));
-        Foe(Ahead(player, 4.5f), 100f, Gunner);
+        EnemyController gunner = Foe(Ahead(player, 4.5f), 100f, Gunner);
+        while (!UnityEngine.Object.FindObjectOfType<BulletCollision>())
+        {
+            Host.RunFrame();
+        }
+        gunner.Kill();
         Host.RunSeconds(0.45f);
         Assert.Equal(100f, bystander.GetHealth());
         Assert.Equal(90f, player.CurrentHealth);

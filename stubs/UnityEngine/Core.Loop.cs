@@ -507,8 +507,6 @@ namespace UnityEngine
         {
             FrameCount++;
             Time.Advance(seconds);
-            Physics.Step(Time.deltaTime);
-            ParticleSystem.DeliverQueuedCollisions();
 
             var all = new List<MonoBehaviour>();
             foreach (GameObject go in LiveObjects())
@@ -532,6 +530,8 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
+            Physics.Step(Time.deltaTime);
+            ParticleSystem.DeliverQueuedCollisions();
             foreach (MonoBehaviour b in all)
             {
                 if (b.Started && b.isActiveAndEnabled)
