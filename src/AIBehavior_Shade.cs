@@ -115,7 +115,7 @@ public class AIBehavior_Shade : MonoBehaviour
                     {
                         AIState = States.Chasing;
                     }
-                    else
+                    else if (Vector3.Distance(this.gameObject.transform.position, Controller.GetTarget().transform.position) > Controller.GetDangerCloseRange())
                     {
                         AIState = States.Attacking;
                         // Sapping starts once on entering Attacking; its loop ends when the state

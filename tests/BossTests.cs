@@ -175,7 +175,9 @@ public class BossTests : GameTest
         Assert.Equal(0.6f, Torch.DecaySpeed, 4);
         Assert.InRange(beam.GetPosition(1).z, Player.transform.position.z, shade.transform.position.z);
         Walk(1f, 1.1f);
+        Assert.False(Torch.spooked || beam.enabled);
         Walk(-1f, 1.1f);
+        Assert.True(Torch.spooked && beam.enabled);
         Assert.Equal(0.6f, Torch.DecaySpeed, 4);
         Walk(-1f, 1.2f);
         Assert.False(Torch.spooked || beam.enabled);
