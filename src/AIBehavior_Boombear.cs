@@ -148,8 +148,8 @@ public class AIBehavior_Boombear : MonoBehaviour
         yield return new WaitForSeconds(FuzeTime);
 
         // Distance is measured after the fuse, so a target that leaves ExplosionRange during the
-        // fuse takes no damage.
-        float distance = Vector3.Distance(Controller.GetTarget().transform.position, gameObject.transform.position);
+        // fuse, or is gone, takes no damage.
+        float distance = Controller.GetTarget() ? Vector3.Distance(Controller.GetTarget().transform.position, gameObject.transform.position) : Mathf.Infinity;
 
         // Explode
         if (distance <= ExplosionRange)

@@ -35,6 +35,9 @@ public class AIBehavior_Bull : MonoBehaviour
 
     private float TimeSinceCharge;
 
+    // The wait before the next charge, rolled once per charge.
+    private float ChargeInterval;
+
     void Awake()
     {
         Audio = FindObjectOfType<AudioManager>();
@@ -52,6 +55,7 @@ public class AIBehavior_Bull : MonoBehaviour
         Collision = gameObject.GetComponent<BoxCollider>();
         bColliding = null;
         charging = false;
+        ChargeInterval = Random.Range(Mathf.Clamp(ChargeRate - 2f, 2f, ChargeRate), Mathf.Clamp(ChargeRate + 2f, ChargeRate, Mathf.Infinity));
     }
 
     // Update is called once per frame
@@ -142,10 +146,11 @@ public class AIBehavior_Bull : MonoBehaviour
             {
                 Controller.SetAttacking(false);
 
-                // The charge interval is randomised around ChargeRate, floored at 2. Example:
+                // The charge interval is randomised around ChargeRate, floored at 2, and rolled at
+                // the start and at each charge. Example:
                 // ChargeRate 5 gives a roll between 3 and 7 seconds; ChargeRate 1 gives between 1
                 // and 3, because the lower clamp cannot exceed ChargeRate.
-                if (Vector3.Distance(gameObject.transform.position, Controller.GetTarget().transform.position) <= ChargeRange && TimeSinceCharge >= Random.Range(Mathf.Clamp(ChargeRate - 2f, 2f, ChargeRate), Mathf.Clamp(ChargeRate + 2f, ChargeRate, Mathf.Infinity)))
+                if (Vector3.Distance(gameObject.transform.position, Controller.GetTarget().transform.position) <= ChargeRange && TimeSinceCharge >= ChargeInterval)
                 {
                     AIState = States.Charging;
                     bullanimator.SetBool("chargeRange", true);
@@ -232,6 +237,7 @@ public class AIBehavior_Bull : MonoBehaviour
         charging = true;
         ChargeCooldown = 0;
         TimeSinceCharge = 0;
+        ChargeInterval = Random.Range(Mathf.Clamp(ChargeRate - 2f, 2f, ChargeRate), Mathf.Clamp(ChargeRate + 2f, ChargeRate, Mathf.Infinity));
 
         gameObject.transform.LookAt(Controller.GetTarget().transform);
         // Speed is zeroed and the destination is sampled only after the delay, so the charge aims

@@ -222,6 +222,8 @@ public class AIBehavior_Shade : MonoBehaviour
         flashlight.spooked = true;
         slowBeam.enabled = true;
         slowBeam.SetPosition(0, slowBeam_Origin.position);
+        // Each sap draws its beam out from the shade again.
+        slowBeam_Counter = 0f;
         flashlight.DecaySpeed += 0.1f;
 
         yield return StartCoroutine(SapPlayer());

@@ -73,6 +73,7 @@ public class EnemyController : MonoBehaviour, IDamageable
     [Tooltip(
         "Checking this will make the EnemyController skip its kill check in favor of a custom one in their AIBehavior script."
     )]
+    [SerializeField]
     private bool ForceAIKill;
     private GameObject ActiveTarget;
     private bool bAttacking;
@@ -113,7 +114,7 @@ public class EnemyController : MonoBehaviour, IDamageable
         // enemy does not recolor others that share the asset. The instance and its color are kept
         // so CollideFlash can restore them.
         baseMaterial = gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material;
-        if (gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.HasProperty("color"))
+        if (gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.HasProperty("_Color"))
         {
             baseColor = gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color;
         }
@@ -124,6 +125,12 @@ public class EnemyController : MonoBehaviour, IDamageable
         dSoundString = DeathSound.name;
 
         HealthCurrent = HealthMaximum;
+        // A zero means the field was left unset, and a default is used instead, before Navigation
+        // reads Speed and AttackRange below.
+        if (Speed == 0) { Speed = 5; }
+        if (DifficultyScalar == 0) { DifficultyScalar = 1; }
+        if (AttackRange == 0) { AttackRange = 5; }
+        if (StopAttackRange == 0) { StopAttackRange = 10; }
         Navigation = gameObject.GetComponent<UnityEngine.AI.NavMeshAgent>();
         // The agent halts at AttackRange, so chasing ends where attacking begins.
         Navigation.stoppingDistance = AttackRange;
@@ -131,13 +138,6 @@ public class EnemyController : MonoBehaviour, IDamageable
 
 
         bEnableDamage = true;
-        // A zero means the field was left unset, and a default is used instead. Navigation already
-        // read Speed and AttackRange above, so these defaults reach only later reads such as
-        // GetBaseSpeed and GetAttackRange.
-        if (Speed == 0) { Speed = 5; }
-        if (DifficultyScalar == 0) { DifficultyScalar = 1; }
-        if (AttackRange == 0) { AttackRange = 5; }
-        if (StopAttackRange == 0) { StopAttackRange = 10; }
 
         // SpawnFX is parented to the enemy, so it follows the enemy and is destroyed with it.
         Instantiate(SpawnFX, gameObject.transform);
@@ -151,13 +151,15 @@ public class EnemyController : MonoBehaviour, IDamageable
         StartCoroutine(WaitForCo(Duration));
     }
     /// <summary>
-    /// Overwritten WaitForSeconds to prevent Time.deltaTime being pasued for the game.
+    /// Overwritten WaitForSeconds to prevent Time.deltaTime being pasued for the game. The stun
+    /// ends once the wait is over.
     /// </summary>
     /// <param name="Duration"></param>
     /// <returns></returns>
     private IEnumerator WaitForCo(float Duration)
     {
         yield return new WaitForSeconds(Duration);
+        bStunned = false;
     }
     /// <summary>
     /// The duration of time the target will stay stunned.
@@ -167,7 +169,6 @@ public class EnemyController : MonoBehaviour, IDamageable
     {
         bStunned = true;
         Delay(Duration);
-        bStunned = false;
     }
     /// <summary>
     /// Handles loot dropped on death.
@@ -412,7 +413,8 @@ public class EnemyController : MonoBehaviour, IDamageable
     }
     IEnumerator CollideFlash()
     {
-        gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material = null;
+        // The flash colours a copy, so baseMaterial keeps its own colour.
+        gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material = new Material(baseMaterial);
         gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color = Color.yellow;
 
         yield return new WaitForSeconds(0.1f);
@@ -420,7 +422,7 @@ public class EnemyController : MonoBehaviour, IDamageable
         gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color = Color.red;
         yield return new WaitForSeconds(0.1f);
         gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material = baseMaterial;
-        if (gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.HasProperty("color"))
+        if (gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.HasProperty("_Color"))
         {
             gameObject.GetComponentInChildren<SkinnedMeshRenderer>().material.color = baseColor;
         }
@@ -433,27 +435,26 @@ public class EnemyController : MonoBehaviour, IDamageable
     }
     /// <summary>
     /// At most one pickup drops. Diamond is tested first, then Star, then Heart, so the chances are
-    /// cumulative thresholds, not separate odds. With 10, 30 and 50, rolls 0–10 give a diamond
-    /// (11%), 11–30 a star (20%) and 31–50 a heart (20%). A missing prefab lets the next larger
+    /// cumulative thresholds, not separate odds. With 10, 30 and 50, rolls 0–9 give a diamond
+    /// (10%), 10–29 a star (20%) and 30–49 a heart (20%). A missing prefab lets the next larger
     /// threshold take the roll.
     /// </summary>
     IEnumerator LootTable()
     {
-        // The int overload returns 0 to 99. Because the tests use <=, a chance of 0 still drops on
-        // a roll of 0.
+        // The int overload returns 0 to 99, so a chance of 0 never drops and 100 always does.
         float lootChance = Random.Range(0, 100);
 
-        if(lootChance <= DiamondChance && PickupDiamond)
+        if(lootChance < DiamondChance && PickupDiamond)
         {
             Instantiate(PickupDiamond, transform.position, transform.rotation);
             yield break;
         }
-        else if(lootChance <= StarChance && PickupStar)
+        else if(lootChance < StarChance && PickupStar)
         {
             Instantiate(PickupStar, transform.position, transform.rotation);
             yield break;
         }
-        else if(lootChance <= HeartChance && PickupHeart)
+        else if(lootChance < HeartChance && PickupHeart)
         {
             Instantiate(PickupHeart, transform.position, transform.rotation);
             yield break;

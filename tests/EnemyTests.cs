@@ -69,12 +69,12 @@ public class EnemyTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, 0, 0, true, "Diamond")]
-    [InlineData(-1, 0, 0, true, "Star")]
-    [InlineData(0, 0, 0, false, "Star")]
-    [InlineData(-1, -1, 0, true, "Heart")]
-    [InlineData(-1, -1, -1, true, null)]
-    public void LootDropsTheFirstPickupWhoseChanceReachesTheRoll(int diamond, int star, int heart, bool diamondSet, string drop)
+    [InlineData(1, 1, 1, true, "Diamond")]
+    [InlineData(0, 1, 1, true, "Star")]
+    [InlineData(1, 1, 1, false, "Star")]
+    [InlineData(0, 0, 1, true, "Heart")]
+    [InlineData(0, 0, 0, true, null)]
+    public void LootDropsTheFirstPickupWhoseChanceExceedsTheRoll(int diamond, int star, int heart, bool diamondSet, string drop)
     {
         LoadPlayerScene();
         GameObject prefab = Stage.Enemy("Bunny", typeof(AIBehavior_Zombunny));
@@ -96,7 +96,7 @@ public class EnemyTests : GameTest
     }
 
     [Fact]
-    public void DamageLandsOnlyWhileEnabledAndKnockbackPushesAlongTheEnemysFacing()
+    public void DamageLandsOnlyWhileEnabledKnockbackPushesAlongTheEnemysFacingAndAStunWearsOff()
     {
         PlayerController player = LoadPlayerScene();
         GameObject prefab = Stage.Enemy("Bunny", typeof(AIBehavior_Zombunny));
@@ -111,6 +111,10 @@ public class EnemyTests : GameTest
         Vector3 start = player.transform.position;
         enemy.Knockback(player.gameObject, 5f);
         Assert.Equal(start + new Vector3(-5f, 0f, 0f), player.transform.position);
+        enemy.Stun(0.5f);
+        Assert.True(enemy.GetStunned());
+        Host.RunSeconds(0.6f);
+        Assert.False(enemy.GetStunned());
     }
 
     [Fact]
