@@ -46,19 +46,21 @@ public class CameraShake : MonoBehaviour
         Z = ZLocationOffset;
         Pitch = PitchOffset;
         Yaw = YawOffset;
-        bShaking = true;
-        // A new call overwrites the shared settings, so any shake still running picks up the new
-        // duration and offsets too.
-        StartCoroutine("StartShake");
+        // A new call overwrites the shared settings, so a shake still running picks up the new
+        // duration and offsets too instead of a second loop starting.
+        if (!bShaking)
+        {
+            bShaking = true;
+            StartCoroutine("StartShake");
+        }
     }
 
     private IEnumerator StartShake()
     {
         float StartDuration = Duration;
         float EaseInTime = StartDuration - In;
-        // Out is divided by the duration before subtracting, so for a duration of 1 and Out 0.4
-        // this gives 0.6.
-        float EaseOutTime = StartDuration - Out / StartDuration;
+        // The last Out seconds ease out.
+        float EaseOutTime = Out;
         float LastTick = Time.time;
 
         while (Duration > 0f && bEnabled)

@@ -10,8 +10,7 @@ public class DoorController : MonoBehaviour, IUsable
     void Start()
     {
         anim = GetComponent<Animator>(); //grab anim component
-        // Doors start locked and closed; bLocked is only written, never read, so Open works on a
-        // locked door.
+        // Doors start locked and closed; Use 2 opens only an unlocked door.
         bLocked = true; //lock door
         bOpen = false; //close door
         
@@ -59,7 +58,10 @@ public class DoorController : MonoBehaviour, IUsable
                 
             case 2: //OPEN
                 {
-                    OpenDoor();
+                    if (!bLocked) //only an unlocked door opens
+                    {
+                        OpenDoor();
+                    }
                     break;
                 }
                 

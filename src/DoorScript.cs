@@ -52,8 +52,9 @@ public class DoorScript : MonoBehaviour, IUsable
             for (int a = 0; a < ParticleDoor.Length; a++)
             {
                 // The array is cached once in Start, so entries destroyed since then show up as
-                // null here and are skipped.
-                if (ParticleDoor[a])
+                // null here and are skipped. The door's own system is skipped too, so the door
+                // itself stays active.
+                if (ParticleDoor[a] && ParticleDoor[a].gameObject != gameObject)
                 {
                     ParticleDoor[a].gameObject.SetActive(false);
                 }

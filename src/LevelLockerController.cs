@@ -27,7 +27,7 @@ public class LevelLockerController : MonoBehaviour {
         else
         {
             // Controller is cached lazily, so the barrier keeps looking until a Player exists.
-            Controller = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
+            Controller = GameObject.FindWithTag("Player")?.GetComponent<PlayerController>();
         }
 	}
 }

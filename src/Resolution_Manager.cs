@@ -24,13 +24,12 @@ public class Resolution_Manager : MonoBehaviour
         //set hardware settings
         isfullscreen = fullscreen.GetComponent<fullscreentoggle>().fs;
         togglefullscreen = fullscreen.GetComponent<Toggle>();
-        // Assigning the Toggle to a bool uses Unity's object truth test, so this is true whenever
-        // the component exists, not its checked state.
-        isfullscreen = togglefullscreen;
+        // The toggle shows the real window mode, which fullscreentoggle may not have read yet.
+        isfullscreen = Screen.fullScreen;
 
         if(FullscreenToggler)
         {
-            FullscreenToggler.enabled = Screen.fullScreen;
+            FullscreenToggler.SetIsOnWithoutNotify(Screen.fullScreen);
         }
 
         dropdownMenu = GetComponent<Dropdown>();

@@ -17,9 +17,8 @@ public class fullscreentoggle : MonoBehaviour
 
     public void toggle()
     {
-        Screen.fullScreen = !Screen.fullScreen;
-        // Reads back from Screen rather than the flipped local so fs mirrors whatever state Screen
-        // reports.
-        fs = Screen.fullScreen;
+        // Screen applies the change only at the end of the frame, so fs takes the new state here.
+        fs = !Screen.fullScreen;
+        Screen.fullScreen = fs;
     }
 }

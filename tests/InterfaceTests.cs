@@ -288,11 +288,12 @@ public class InterfaceTests : GameTest
     }
 
     [Theory]
-    [InlineData(0, 1280, 720)]
-    [InlineData(1, 1366, 768)]
-    [InlineData(7, 1600, 900)]
-    public void ResolutionAppliedAtStartAndOnApplyWithTheToggledFullscreen(int index, int width, int height)
+    [InlineData(0, 1280, 720, true)]
+    [InlineData(1, 1366, 768, false)]
+    [InlineData(7, 1600, 900, true)]
+    public void ResolutionAppliedAtStartAndOnApplyWithTheToggledFullscreen(int index, int width, int height, bool full)
     {
+        Screen.fullScreen = full;
         Dropdown dropdown = null;
         Toggle toggle = null;
         Button apply = null;
@@ -304,11 +305,12 @@ public class InterfaceTests : GameTest
             toggle = manager.fullscreen.AddComponent<Toggle>();
             fullscreentoggle flip = manager.fullscreen.AddComponent<fullscreentoggle>();
             toggle.onValueChanged.AddListener(on => flip.toggle());
+            Host.SetField(manager, "FullscreenToggler", toggle);
             apply = new GameObject("Apply").AddComponent<Button>();
             apply.onClick.AddListener(manager.changeresolution);
         });
         Host.RunFrame();
-        Assert.Equal((1280, 720, true, true), (Screen.width, Screen.height, Screen.fullScreen, toggle.isOn));
+        Assert.Equal((1280, 720, full, full, true), (Screen.width, Screen.height, Screen.fullScreen, toggle.isOn, toggle.enabled));
         dropdown.value = 2;
         apply.onClick.Invoke();
         Host.RunFrame();

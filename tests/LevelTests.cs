@@ -142,7 +142,7 @@ public class LevelTests : GameTest
         Assert.True(Shut(door));
         door.Use(player, 0);
         Assert.False(door.GetComponent<BoxCollider>().enabled || door.transform.Find("MarkerA").gameObject.activeSelf);
-        Assert.True(door.IsUsed());
+        Assert.True(door.IsUsed() && door.gameObject.activeSelf);
         door.Use(player, 1);
         permalocked.Use(player, 0);
         Assert.True(Shut(door) && Shut(permalocked));
