@@ -59,10 +59,9 @@ public class CooldownController : MonoBehaviour
         }
         if (Input.GetKeyDown(KeyCode.Joystick1Button3))
         {
-            // Cycling wraps at 3 regardless of weaponsAdded, so it can select a slot that has not
-            // been unlocked yet.
+            // Cycling wraps after the last unlocked slot, as the keys allow it, and at 3.
             selectedWeapon++;
-            if (selectedWeapon == 3)
+            if (selectedWeapon == 3 || selectedWeapon >= weaponsAdded || selectedWeapon >= transform.childCount)
             {
                 selectedWeapon = 0;
             }

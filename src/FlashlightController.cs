@@ -37,10 +37,14 @@ public class FlashlightController : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        Flashlight = gameObject.GetComponentInChildren<Light>();
-        Range = Flashlight.range;
-        Intensity = Flashlight.intensity;
-        SpotAngle = Flashlight.spotAngle;
+        // The base values are read once: OnEnable runs this again when the light may be decayed.
+        if (!Flashlight)
+        {
+            Flashlight = gameObject.GetComponentInChildren<Light>();
+            Range = Flashlight.range;
+            Intensity = Flashlight.intensity;
+            SpotAngle = Flashlight.spotAngle;
+        }
 
         PlayerScript = GameObject.FindWithTag("Player").GetComponent<PlayerController>();
         StartCoroutine("SeeEnemy");

@@ -106,7 +106,10 @@ public class PersistentController : MonoBehaviour
         {
             GameObject Player = GameObject.FindWithTag("Player");
             PlayerController PController = Player.GetComponent<PlayerController>();
+            // The barrels belong to this scene's player, so the list is taken from it and the
+            // count of weapons added is what is restored.
             Weapons = Player.GetComponentInChildren<CooldownController>().gunBarrels;
+            Player.GetComponentInChildren<CooldownController>().weaponsAdded = WeaponsAdded;
             Player.GetComponent<OnScreenText>().bShowTutorialTips = !FinishedTutorial;
 
             // Shares the list reference rather than copying it, so later changes on either side

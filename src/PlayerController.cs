@@ -219,7 +219,7 @@ public class PlayerController : MonoBehaviour, IDamageable
 
             // We then look in that direction. No setting of the X/Z axis, or delta time is required since we're explicitly getting the
             // converted world space location and using that as our rotation.
-            gameObject.transform.LookAt(mouse3D); 
+            gameObject.transform.LookAt(mouse3DLook); 
             
 
         }
@@ -280,11 +280,10 @@ public class PlayerController : MonoBehaviour, IDamageable
 
     public void GiveHealth(float Amount)
     {
-        // Only the starting value is checked, so a heal can go over MaximumHealth. For example, 95
-        // of 100 plus 90 gives 185.
+        // A heal stops at MaximumHealth. For example, 95 of 100 plus 90 gives 100.
         if (CurrentHealth < MaximumHealth)
         {
-            CurrentHealth += Amount;
+            CurrentHealth = Mathf.Min(CurrentHealth + Amount, MaximumHealth);
         }
     }
 
@@ -340,6 +339,8 @@ public class PlayerController : MonoBehaviour, IDamageable
         bImmune = true;
         yield return new WaitForSeconds(Time);
         bImmune = false;
+        // The shield visual shown by the pickup goes with the immunity.
+        transform.GetChild(0).gameObject.SetActive(false);
     }
 
     public void StartImmunity()
@@ -462,9 +463,9 @@ public class PlayerController : MonoBehaviour, IDamageable
 
     public void Kill()
     {
-        // The death is counted and saved before the player is deactivated. The save coroutine is
-        // started on this object, which then becomes inactive.
-        if (SaveData) { SaveData.DeathCount++; SaveGame(); } 
+        // The death is counted and saved before the player is deactivated, directly rather than
+        // through a coroutine on this object, which then becomes inactive.
+        if (SaveData) { SaveData.DeathCount++; SaveData.SaveGame(); } 
 
         CurrentHealth = 0f;
         gameObject.SetActive(false);

@@ -40,7 +40,6 @@ public class Powerup_Controller : MonoBehaviour
                         playercontroller.transform.GetChild(0).gameObject.SetActive(true);
                         gameObject.SetActive(false);
                         playercontroller.StartImmunity();
-                        playercontroller.transform.GetChild(0).gameObject.SetActive(false);
                     }
                     break;
 

@@ -68,6 +68,9 @@ public class ProjectileBehavior : Weapon
                 }
                 else
                 {
+                    // The depth is the camera's height above the gun, so the point lies at the
+                    // gun's level.
+                    mousePos.z = Camera.main.transform.position.y - transform.position.y;
                     worldPos = Camera.main.ScreenToWorldPoint(mousePos);
                     
                     Debug.Log(worldPos);
@@ -75,8 +78,8 @@ public class ProjectileBehavior : Weapon
 
                 actualDamage = altDamage;
                 randF = Random.Range(0.8f, 1.1f);
-                am.ChangePitch(primaryFireString, randF);
-                am.Play(primaryFireString);
+                am.ChangePitch(altFireString, randF);
+                am.Play(altFireString);
                 Instantiate(muzzleFlash, transform.position, transform.root.rotation);
                 // The explosion is spawned 0.5 seconds after the muzzle flash, and during that
                 // wait this loop checks no input.

@@ -187,6 +187,8 @@ public class CameraTests : GameTest
         torch.spooked = true;
         Host.RunSeconds(1f);
         Assert.Equal(new[] { 0.8f, 9f, 15f, 3.4f }, new[] { light.intensity, light.range, light.spotAngle, player.Speed }, new Close());
+        torch.enabled = false;
+        torch.enabled = true;
         torch.spooked = false;
         Host.RunSeconds(1f);
         Assert.Equal(new[] { 0.9f, 9.5f, 22.5f, 3.7f }, new[] { light.intensity, light.range, light.spotAngle, player.Speed }, new Close());

@@ -72,10 +72,12 @@ public class PlayerTests : GameTest
     {
         PlayerController player = Load();
         Camera camera = player.PlayerCamera;
+        camera.transform.rotation = Quaternion.Euler(60f, 0f, 0f);
         Host.SetMousePosition(new Vector3(1500f, 300f, 0f));
         Host.RunFrame();
         Vector3 at = player.transform.position;
-        Vector3 aim = (camera.ScreenToWorldPoint(new Vector3(1500f, 300f, camera.transform.position.y - at.y)) - at).normalized;
+        Vector3 point = camera.ScreenToWorldPoint(new Vector3(1500f, 300f, camera.transform.position.y - at.y));
+        Vector3 aim = new Vector3(point.x - at.x, 0f, point.z - at.z).normalized;
         Facing(aim, player);
         Host.RunFrame();
         Facing(aim, player);
@@ -236,6 +238,7 @@ public class PlayerTests : GameTest
         player.GetComponent<OnScreenText>().bShowTutorialTips = false;
         player.ChangeDifficulty(Difficulty.Normal);
         player.LevelComplete(99);
+        player.GetComponentInChildren<CooldownController>().weaponsAdded = 2;
         player.UpdateSpawn(new Vector3(5f, 0f, 7f));
         SceneManager.LoadScene("Level");
         Host.RunSeconds(2f / 60f);
@@ -247,6 +250,7 @@ public class PlayerTests : GameTest
         Assert.Contains(99, player.CompletedLevels);
         Assert.False(player.GetComponent<OnScreenText>().bShowTutorialTips);
         Assert.Equal(165f, player.MaximumHealth);
+        Assert.Equal(2, player.GetComponentInChildren<CooldownController>().weaponsAdded);
         Enter(player, At(30f));
         Assert.Equal(300f, player.MaximumHealth);
 
@@ -345,14 +349,16 @@ public class PlayerTests : GameTest
         Assert.Equal(100f, player.CurrentHealth);
         player.ApplyDamage(50f, null);
         Enter(player, At(20f));
-        Assert.Equal(140f, player.CurrentHealth);
+        Assert.Equal(100f, player.CurrentHealth);
         Enter(player, At(30f));
         Assert.Equal(0f, player.ApplyDamage(10f, null));
+        Assert.True(player.transform.Find("Shield").gameObject.activeSelf);
         Enter(player, At(40f));
         Assert.Equal(6f, player.BaseSpeed);
         Host.RunSeconds(5f);
         Assert.Equal(4f, player.BaseSpeed);
         Assert.Equal(10f, player.ApplyDamage(10f, null));
+        Assert.False(player.transform.Find("Shield").gameObject.activeSelf);
         Assert.All(pickups, p => Assert.False(p.activeSelf));
     }
 
@@ -370,7 +376,7 @@ public class PlayerTests : GameTest
         Host.RunFrame();
         Array.ForEach(foes, f => f.ApplyDamage(100f, null));
         Host.RunSeconds(0.1f);
-        Assert.Equal(130f, player.CurrentHealth);
+        Assert.Equal(100f, player.CurrentHealth);
         Assert.Empty(UnityEngine.Object.FindObjectsOfType<Powerup_Controller>());
         Assert.DoesNotContain(Host.Log, l => l.Contains("Exception"));
     }

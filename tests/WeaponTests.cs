@@ -92,9 +92,10 @@ public class WeaponTests : GameTest
     }
 
     [Theory]
-    [InlineData(true)]
-    [InlineData(false)]
-    public void RifleAltFireExplodesUnderTheCursorHalfASecondLaterThenWaitsAltRateOfFire(bool prefab)
+    [InlineData(true, true)]
+    [InlineData(false, true)]
+    [InlineData(true, false)]
+    public void RifleAltFireExplodesUnderTheCursorHalfASecondLaterThenWaitsAltRateOfFire(bool prefab, bool floored)
     {
         PlayerController player = Scene();
         Host.RunSeconds(4f);
@@ -108,9 +109,12 @@ public class WeaponTests : GameTest
             rifle.particleSystem = null;
         }
         Vector3 ground = player.transform.position + new Vector3(5f, -1f, 0f);
-        var floor = new GameObject("Floor");
-        floor.transform.position = ground + Vector3.down * 0.5f;
-        floor.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+        if (floored)
+        {
+            var floor = new GameObject("Floor");
+            floor.transform.position = ground + Vector3.down * 0.5f;
+            floor.AddComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+        }
         Host.SetMousePosition(new Vector3(1252f, 540f, 0f));
         Host.HoldButton("Fire2");
         Host.RunSeconds(0.45f);
@@ -119,7 +123,7 @@ public class WeaponTests : GameTest
         Host.RunSeconds(0.2f);
         Transform[] blasts = Named("RifleBlast(Clone)");
         Assert.Equal(prefab ? 1 : 0, blasts.Length);
-        Assert.All(blasts, b => Assert.True(Vector3.Distance(ground, b.position) < 0.1f));
+        Assert.All(blasts, b => Assert.True(floored ? Vector3.Distance(ground, b.position) < 0.1f : Mathf.Abs(rifle.transform.position.y - b.position.y) < 0.01f));
         Assert.All(blasts, b => Assert.Same(player.gameObject, b.GetComponent<BulletCollision>().Owner));
         Host.RunSeconds(2.3f);
         Assert.Equal(prefab ? 1 : 0, Named("RifleBlast(Clone)").Length);
@@ -291,6 +295,7 @@ public class WeaponTests : GameTest
         PlayerController player = Scene(() => UnityEngine.Object.FindObjectOfType<CooldownController>().weaponsAdded = 1);
         CooldownController slots = player.GetComponentInChildren<CooldownController>();
         Press(KeyCode.Alpha2);
+        Press(KeyCode.Joystick1Button3);
         Assert.Equal(0, slots.selectedWeapon);
         Assert.True(slots.gunBarrels[0].activeSelf);
         Assert.False(slots.gunBarrels[1].activeSelf);
