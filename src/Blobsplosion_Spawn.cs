@@ -27,7 +27,7 @@ public class Blobsplosion_Spawn : MonoBehaviour
             // one SpawnType instance at the hit point.
             if (!other.CompareTag("Player"))
             {
-                var spawnedBlob = Instantiate(SpawnType, pos, transform.rotation);
+                Instantiate(SpawnType, pos, transform.rotation);
             }
         }
     }

@@ -94,19 +94,19 @@ public class CooldownController : MonoBehaviour
             if (i == selectedWeapon && gunBarrels[i])
             {
                 
-                gunBarrels[i].gameObject.SetActive(true);
+                gunBarrels[i].SetActive(true);
                 //compare weapon types for appropriate cooldown amount
-                if (gunBarrels[i].gameObject.CompareTag("AR_Barrel"))
+                if (gunBarrels[i].CompareTag("AR_Barrel"))
                 {
                     cooldown = (gunBarrels[i].GetComponent<ProjectileBehavior>().altTimer);
                     maxCooldown = (gunBarrels[i].GetComponent<ProjectileBehavior>().altRateOfFire);
                 }
-                else if (gunBarrels[i].gameObject.CompareTag("Shotgun_Barrel"))
+                else if (gunBarrels[i].CompareTag("Shotgun_Barrel"))
                 {
                     cooldown = (gunBarrels[i].GetComponent<ShotgunBehavior>().altTimer);
                     maxCooldown = (gunBarrels[i].GetComponent<ShotgunBehavior>().altRateOfFire);
                 }
-                else if (gunBarrels[i].gameObject.CompareTag("Laser_Barrel"))
+                else if (gunBarrels[i].CompareTag("Laser_Barrel"))
                 {
                     cooldown = (gunBarrels[i].GetComponent<LaserGun>().altTimer);
                     maxCooldown = (gunBarrels[i].GetComponent<LaserGun>().altRateOfFire);
@@ -115,7 +115,7 @@ public class CooldownController : MonoBehaviour
            
             else if (gunBarrels[i])
             {
-                gunBarrels[i].gameObject.SetActive(false);
+                gunBarrels[i].SetActive(false);
             }
             i++;
         }

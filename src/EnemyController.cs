@@ -342,8 +342,8 @@ public class EnemyController : MonoBehaviour, IDamageable
             Instantiate(HitFX.gameObject,
              new Vector3(
               gameObject.transform.position.x,
-              y: gameObject.transform.position.y + 1.25f,
-              z: gameObject.transform.position.z),
+              gameObject.transform.position.y + 1.25f,
+              gameObject.transform.position.z),
                Quaternion.identity);
         }
 

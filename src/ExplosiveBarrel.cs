@@ -54,7 +54,7 @@ public class ExplosiveBarrel : MonoBehaviour, IDamageable
     public void Kill()
     {
 
-        Instantiate(ExplodeVFX, new Vector3(gameObject.transform.position.x, y: gameObject.transform.position.y + 1, z: gameObject.transform.position.z), gameObject.transform.rotation);
+        Instantiate(ExplodeVFX, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y + 1, gameObject.transform.position.z), gameObject.transform.rotation);
         // This needs an object tagged Player with a PlayerController and a CameraShake on its
         // camera.
         GameObject.FindWithTag("Player").GetComponent<PlayerController>().PlayerCamera.GetComponent<CameraShake>().ScreenShake(1f, 1f, 0.03f, 0.35f, 0.4f, 0.2f, 0.08f, 0.2f, 1f, 1f);

@@ -144,7 +144,7 @@ public class FlashlightController : MonoBehaviour
                 // Destroyed colliders compare equal to null in Unity, so they are skipped.
                 if (Actor)
                 {
-                    if ((GameObject)Actor.gameObject == Other)
+                    if (Actor.gameObject == Other)
                     {
                         bFoundActor = true;
                         break;

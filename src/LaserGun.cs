@@ -209,7 +209,6 @@ public class LaserGun : MonoBehaviour, IDamageable
             Component PtSys = Instantiate(this.particleSystem, transform.position, transform.root.rotation); //Cast Particle system rotation to Particle System instead of Game Object.
             //Due to these two the particle system will rotate equal to the root gameObject which is the player.
             GameObject.FindWithTag("Player").GetComponent<PlayerController>().PlayerCamera.GetComponent<CameraShake>().ScreenShake(4.6f, 1, .03f, 0, 0.5f, 0.2f, 0.08f, 0.2f, 1,1);
-            BoxCollider Collider = PtSys.GetComponentInChildren<BoxCollider>(); // Get Box Collider from Instance
             PtSys.GetComponentInChildren<BulletCollision>().Owner = Owner; //Owner of Bullet Collider must be the player.
             FindObjectOfType<AudioManager>().Play("LaserFaceSmack");
             // timer and altTimer count down together. A new alternate shot is allowed only once

@@ -33,7 +33,7 @@ public class PlayerCamera : MonoBehaviour
         PlayerCharacter = GameObject.FindWithTag("Player");
         // Requires an object tagged Player. FindWithTag returns null otherwise, and this line
         // throws.
-        FinalPosition = PlayerCharacter.gameObject.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);
+        FinalPosition = PlayerCharacter.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);
     }
     /// <summary>
     /// The basic logic for the camera.
@@ -50,7 +50,7 @@ public class PlayerCamera : MonoBehaviour
     {
         if (PlayerCharacter && bAllowTick)
         {
-            Pivot = PlayerCharacter.gameObject.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);//Pivot is where the camera wants to be, CameraHeight above the player. 
+            Pivot = PlayerCharacter.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);//Pivot is where the camera wants to be, CameraHeight above the player. 
 
             CameraColliding = false;//Resets the camera collision detection.
 
@@ -97,7 +97,7 @@ public class PlayerCamera : MonoBehaviour
         float BufferedSpeed = CameraSpeed;
         CameraSpeed = 500.0f;
         // Needs Start to have found the player, or this throws.
-        Pivot = PlayerCharacter.gameObject.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);
+        Pivot = PlayerCharacter.transform.position + new Vector3(0.0f, CameraHeight, 0.0f);
         FinalPosition = Pivot;
         // The position is set directly, bypassing the overlap test, so the camera may end up
         // inside an obstacle.

@@ -201,7 +201,7 @@ public class PlayerController : MonoBehaviour, IDamageable
        else
         {
             // Calls Move with zero so the controller's velocity reads 0 for the animator.
-            CharController.Move(new Vector3(0f, 0f, 0f));
+            CharController.Move(Vector3.zero);
             PlayerAnimator.SetFloat("XSpeed", 0f);
             PlayerAnimator.SetFloat("YSpeed", 0f);
         }
@@ -437,7 +437,7 @@ public class PlayerController : MonoBehaviour, IDamageable
         {
             GameObject.FindGameObjectWithTag("Healthbar").GetComponent<HealthBarController>().NormalColor();
             // The hit effect is removed after 1 second.
-            Destroy(Instantiate(HitFX.gameObject, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z), new Quaternion(gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w)), 1f);
+            Destroy(Instantiate(HitFX.gameObject, gameObject.transform.position, gameObject.transform.rotation), 1f);
         }
         else
         {

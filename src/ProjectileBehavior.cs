@@ -90,7 +90,6 @@ public class ProjectileBehavior : Weapon
                     Component worldExplosion = Instantiate(particleSystem, worldPos, Quaternion.identity);
 
                     GameObject.FindWithTag("Player").GetComponent<PlayerController>().PlayerCamera.GetComponent<CameraShake>().ScreenShake(5f, 1f, 0.03f, 0f, 0.5f, 0.2f, 0.08f, 0.2f, 1f, 1f);
-                    worldExplosion.GetComponentInChildren<BoxCollider>();
                     worldExplosion.GetComponentInChildren<BulletCollision>().Owner = Owner;
                     Debug.Log("Fired");
                     am.Play("QuickExplode");

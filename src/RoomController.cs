@@ -58,7 +58,7 @@ public class RoomController : MonoBehaviour
         TriggerBox = gameObject.GetComponent<BoxCollider>();
         for (int i = 0; i < Spawners.Length; i++)
         {
-            Spawners[i].gameObject.SetActive(false);
+            Spawners[i].SetActive(false);
         }
     }
 
@@ -157,7 +157,7 @@ public class RoomController : MonoBehaviour
             if (SpawnedEnemies[i].GetComponent<AIBehavior_Shade>())
             {
                 SpawnedEnemies[i].GetComponent<AIBehavior_Shade>().StopSapping();
-                Destroy(SpawnedEnemies[i].gameObject);
+                Destroy(SpawnedEnemies[i]);
             }
         }
 

@@ -20,7 +20,7 @@ public class SpawnerController : MonoBehaviour
     {
         FindObjectOfType<AudioManager>().Play("Spawn");
         // The enemy is created at this spawner's position and rotation.
-        return Instantiate(EnemyType, new Vector3(gameObject.transform.position.x, gameObject.transform.position.y, gameObject.transform.position.z), new Quaternion(gameObject.transform.rotation.x, gameObject.transform.rotation.y, gameObject.transform.rotation.z, gameObject.transform.rotation.w));
+        return Instantiate(EnemyType, gameObject.transform.position, gameObject.transform.rotation);
     }
 
     private void OnTriggerEnter(Collider other)

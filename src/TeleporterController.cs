@@ -45,7 +45,7 @@ public class TeleporterController : MonoBehaviour
             // teleporter in that case.
             if (AlternateDestination)
             {
-                other.gameObject.transform.position = new Vector3(AlternateDestination.transform.position.x, AlternateDestination.transform.position.y, AlternateDestination.transform.position.z);
+                other.gameObject.transform.position = AlternateDestination.transform.position;
 
                 if (other.gameObject.GetComponent<PlayerController>().SaveData)
                 {
@@ -57,8 +57,8 @@ public class TeleporterController : MonoBehaviour
                 // Both ends are put on cooldown, so arriving inside the destination's trigger does
                 // not send the player straight back.
                 bCooldown = true;
-                Destination.gameObject.GetComponent<TeleporterController>().StartCooldown();
-                other.gameObject.transform.position = new Vector3(Destination.transform.position.x, Destination.transform.position.y, Destination.transform.position.z);
+                Destination.GetComponent<TeleporterController>().StartCooldown();
+                other.gameObject.transform.position = Destination.transform.position;
 
                 if (other.gameObject.GetComponent<PlayerController>().SaveData)
                 {
