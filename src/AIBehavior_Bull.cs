@@ -29,9 +29,9 @@ public class AIBehavior_Bull : MonoBehaviour
     private States AIState;
 
     private BoxCollider Collision;
-    private GameObject bColliding;
+    private GameObject CollidingObject;
 
-    private float ChargeCooldown;
+    private float ChargeTimer;
 
     private float TimeSinceCharge;
 
@@ -53,7 +53,7 @@ public class AIBehavior_Bull : MonoBehaviour
         ResetAnimator();
         AIState = States.Idle;
         Collision = gameObject.GetComponent<BoxCollider>();
-        bColliding = null;
+        CollidingObject = null;
         charging = false;
         ChargeInterval = Random.Range(Mathf.Clamp(ChargeRate - 2f, 2f, ChargeRate), Mathf.Clamp(ChargeRate + 2f, ChargeRate, Mathf.Infinity));
     }
@@ -61,7 +61,7 @@ public class AIBehavior_Bull : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // While a charge runs, only ChargeCooldown advances; the state machine is paused so no
+        // While a charge runs, only ChargeTimer advances; the state machine is paused so no
         // second charge can start until FinishCharge clears charging.
         if (!charging)
         {
@@ -82,7 +82,7 @@ public class AIBehavior_Bull : MonoBehaviour
         else if (charging == true)
         {
             // Read by Charge as a timeout so a charge that hits nothing ends after 8 seconds.
-            ChargeCooldown += Time.deltaTime;
+            ChargeTimer += Time.deltaTime;
         }
     }
 
@@ -90,12 +90,12 @@ public class AIBehavior_Bull : MonoBehaviour
     {
         // Only the most recent contact is kept; any exit clears it, even if another collider is
         // still touching.
-        bColliding = collision.gameObject;
+        CollidingObject = collision.gameObject;
     }
 
     void OnCollisionExit(Collision collision)
     {
-        bColliding = null;
+        CollidingObject = null;
     }
 
     void ResetAnimator()
@@ -235,7 +235,7 @@ public class AIBehavior_Bull : MonoBehaviour
         Audio.Play("Roar");
         notPlayed = false;
         charging = true;
-        ChargeCooldown = 0;
+        ChargeTimer = 0;
         TimeSinceCharge = 0;
         ChargeInterval = Random.Range(Mathf.Clamp(ChargeRate - 2f, 2f, ChargeRate), Mathf.Clamp(ChargeRate + 2f, ChargeRate, Mathf.Infinity));
 
@@ -253,17 +253,17 @@ public class AIBehavior_Bull : MonoBehaviour
     {
         Controller.GetNavigation().speed = ChargeSpeed; 
         Controller.GetNavigation().SetDestination(destination); 
-        // Ends on any collision or after 8 seconds of ChargeCooldown, whichever comes first.
-        yield return new WaitUntil(() => bColliding || ChargeCooldown >= 8);
-        if (bColliding && bColliding.CompareTag("Player"))
+        // Ends on any collision or after 8 seconds of ChargeTimer, whichever comes first.
+        yield return new WaitUntil(() => CollidingObject || ChargeTimer >= 8);
+        if (CollidingObject && CollidingObject.CompareTag("Player"))
         {
 	    Controller.InstigateDamageToPlayerController(ChargeDamage, this.gameObject, DamageType.Earth);
 	    Controller.Knockback(Controller.GetTarget(), 5.0f);
         }
-        else if (bColliding && bColliding.CompareTag("Obstacle"))
+        else if (CollidingObject && CollidingObject.CompareTag("Obstacle"))
         {
             // Assumes every Obstacle-tagged object carries an ExplosiveBarrel.
-            bColliding.GetComponent<ExplosiveBarrel>().ApplyDamage(ChargeDamage, this.gameObject, DamageType.Earth);
+            CollidingObject.GetComponent<ExplosiveBarrel>().ApplyDamage(ChargeDamage, this.gameObject, DamageType.Earth);
         }
 
         Controller.GetNavigation().isStopped = true; 
@@ -291,7 +291,7 @@ public class AIBehavior_Bull : MonoBehaviour
         bullanimator.SetBool("badTarget", true);
         Controller.GetComponent<NavMeshAgent>().enabled = false;
         gameObject.transform.position = Vector3.MoveTowards(gameObject.transform.position, Controller.GetTarget().transform.position, ChargeLerp * Time.time);
-        yield return new WaitUntil(() => Vector3.Distance(transform.position, destination) <= 1 || ChargeCooldown >= Random.Range(2.8f, 4.85f));
+        yield return new WaitUntil(() => Vector3.Distance(transform.position, destination) <= 1 || ChargeTimer >= Random.Range(2.8f, 4.85f));
         Controller.GetComponent<NavMeshAgent>().enabled = true;
         Controller.GetNavigation().isStopped = true;
         Controller.GetNavigation().speed = 0;

@@ -46,12 +46,12 @@ public class AIBehavior_Jack : MonoBehaviour
     private bool notSapping = true;
 
     private States AIState; 
-    private GameObject bColliding;
+    private GameObject CollidingObject;
     private GameObject Collision;
     private Vector3 Destination;
     private int iterations;
     private float timeSinceCharge;
-    private float chargeCooldown;
+    private float chargeTimer;
 
     IEnumerator Lure_Routine;
     IEnumerator StartFight_Routine;
@@ -91,7 +91,7 @@ public class AIBehavior_Jack : MonoBehaviour
     void Update()
     {
         // Read by Charge as its timeout.
-        chargeCooldown += Time.deltaTime;
+        chargeTimer += Time.deltaTime;
 	if (!Audio)
 	{
 	    Audio = FindObjectOfType<AudioManager>();
@@ -130,12 +130,12 @@ public class AIBehavior_Jack : MonoBehaviour
 
     private void OnCollisionEnter(Collision collision)
     {
-        bColliding = collision.gameObject;
+        CollidingObject = collision.gameObject;
     }
 
     void OnCollisionExit(Collision collision)
     {
-        bColliding = null;
+        CollidingObject = null;
     }
 
     #region IEnumerators
@@ -261,9 +261,9 @@ public class AIBehavior_Jack : MonoBehaviour
         }
     }
 
-    IEnumerator Action(Animator _jackAnimator, int clip)
+    IEnumerator Action(Animator _jackAnimator, int stateHash)
     {
-        if (_jackAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == clip && !GetComponent<AudioSource>().isPlaying)
+        if (_jackAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash == stateHash && !GetComponent<AudioSource>().isPlaying)
         {
             // Indexes Sounds by the current step, so Sounds must hold at least five clips for the
             // steps used here.
@@ -271,7 +271,7 @@ public class AIBehavior_Jack : MonoBehaviour
             GetComponent<AudioSource>().Play();
         }
 
-        if (_jackAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash != clip)
+        if (_jackAnimator.GetCurrentAnimatorStateInfo(0).shortNameHash != stateHash)
         {
 	    GetComponent<AudioSource>().Stop();
             yield return StartCoroutine(NextIteration());
@@ -321,7 +321,7 @@ public class AIBehavior_Jack : MonoBehaviour
     IEnumerator ReadyCharge()
     {
         notCharging = false;
-        chargeCooldown = 0;
+        chargeTimer = 0;
         timeSinceCharge = 0;
         yield return new WaitForSeconds(UnityEngine.Random.Range(0.5f, 1f));
         Controller.GetNavigation().speed = 0;
@@ -334,17 +334,17 @@ public class AIBehavior_Jack : MonoBehaviour
         Controller.GetNavigation().speed = ChargeSpeed; 
         Controller.GetNavigation().SetDestination(Destination); 
         // The timeout is re-rolled each frame the condition is checked, between 2.8 and 4.85
-        // seconds. chargeCooldown is reset in ReadyCharge and advanced in Update.
-        yield return new WaitUntil(() => bColliding || chargeCooldown >= Random.Range(2.8f, 4.85f));
-        if (bColliding && bColliding.CompareTag("Player"))
+        // seconds. chargeTimer is reset in ReadyCharge and advanced in Update.
+        yield return new WaitUntil(() => CollidingObject || chargeTimer >= Random.Range(2.8f, 4.85f));
+        if (CollidingObject && CollidingObject.CompareTag("Player"))
         {
 	    Controller.InstigateDamageToPlayerController(ChargeDamage, this.gameObject, DamageType.Earth);
 	    // Pushes the player 3 units along the boss's facing.
 	    Controller.GetTarget().GetComponent<CharacterController>().Move(this.gameObject.transform.forward * 3f);
         }
-        else if (bColliding && bColliding.CompareTag("Obstacle"))
+        else if (CollidingObject && CollidingObject.CompareTag("Obstacle"))
         {
-            bColliding.GetComponent<ExplosiveBarrel>().ApplyDamage(ChargeDamage, this.gameObject, DamageType.Earth);
+            CollidingObject.GetComponent<ExplosiveBarrel>().ApplyDamage(ChargeDamage, this.gameObject, DamageType.Earth);
         }
 
         Controller.GetNavigation().isStopped = true; 

@@ -247,13 +247,13 @@ public class AIBehavior_Shade : MonoBehaviour
                 // its factor to 1, so the beam reaches full length after 60 ticks, about 6 s.
                 slowBeam_Counter += .1f / slowBeam_DrawSpeed;
 
-                float x = Mathf.Lerp(0f, slowBeam_Distance, slowBeam_Counter);
-                Vector3 v = slowBeam_Origin.position;
-                Vector3 w = slowBeam_Destination.position;
-                // Measures x along the direction to the target, so the beam end tracks a moving
-                // player.
-                Vector3 pointALongLine = x * Vector3.Normalize(w - v) + v;
-                slowBeam.SetPosition(1, pointALongLine);
+                float drawnLength = Mathf.Lerp(0f, slowBeam_Distance, slowBeam_Counter);
+                Vector3 beamStart = slowBeam_Origin.position;
+                Vector3 beamEnd = slowBeam_Destination.position;
+                // Measures drawnLength along the direction to the target, so the beam end tracks a
+                // moving player.
+                Vector3 pointAlongLine = drawnLength * Vector3.Normalize(beamEnd - beamStart) + beamStart;
+                slowBeam.SetPosition(1, pointAlongLine);
             }
             yield return new WaitForSeconds(.1f);
         }

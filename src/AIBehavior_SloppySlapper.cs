@@ -26,7 +26,7 @@ public class AIBehavior_SloppySlapper : MonoBehaviour
 
         AIState = States.Idle;
 
-        // Fetched here but not used by the code shown.
+        // Fetched here but not used.
         Animation = this.gameObject.GetComponentInChildren<Animator>();
     }
 

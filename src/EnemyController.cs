@@ -290,11 +290,11 @@ public class EnemyController : MonoBehaviour, IDamageable
     /// <returns></returns>
     public IEnumerator AIMoveFrom(GameObject Target)
     {
-        // Goal_Normal is not normalized, so the retreat distance scales with the current
+        // Goal_Offset is not normalized, so the retreat distance scales with the current
         // separation. At 3 units apart, the destination lies 15 units further out, 18 from the
         // target.
-        Vector3 Goal_Normal = (transform.position - Target.transform.position); // New Vector3 calculation for direction.
-        Vector3 Destination = (transform.position + (Goal_Normal * 5));
+        Vector3 Goal_Offset = (transform.position - Target.transform.position); // New Vector3 calculation for direction.
+        Vector3 Destination = (transform.position + (Goal_Offset * 5));
         Navigation.SetDestination(Destination);
         yield break;
     }

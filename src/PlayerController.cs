@@ -226,15 +226,15 @@ public class PlayerController : MonoBehaviour, IDamageable
         
         else if (bAllowRotation) // If not using mouse/keyboard controls, then it becomes controller controls.
         {
-            float mouseLookY = Input.GetAxisRaw("Horizontal2"); // These are the axes for the joysticks on a controller.
-            float mouseLookX = Input.GetAxisRaw("Vertical2"); // Default is left stick for movement, right for turning.
+            float stickLookX = Input.GetAxisRaw("Horizontal2"); // These are the axes for the joysticks on a controller.
+            float stickLookZ = Input.GetAxisRaw("Vertical2"); // Default is left stick for movement, right for turning.
             
             // A centred stick keeps the last facing instead of turning to look at the player's own
             // position.
-            if ((mouseLookY != 0f) | (mouseLookX != 0f)) // make sure that we are not zeroing the directionality of the attacks.
+            if ((stickLookX != 0f) | (stickLookZ != 0f)) // make sure that we are not zeroing the directionality of the attacks.
             {
-                Vector3 mouseLook = new Vector3(mouseLookY, 0, mouseLookX);
-                gameObject.transform.LookAt(mouseLook + gameObject.transform.position);
+                Vector3 stickLook = new Vector3(stickLookX, 0, stickLookZ);
+                gameObject.transform.LookAt(stickLook + gameObject.transform.position);
             }
         }
 

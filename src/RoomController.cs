@@ -72,18 +72,18 @@ public class RoomController : MonoBehaviour
             SpawnedEnemies = GameObject.FindGameObjectsWithTag("Enemy");
             // Shades are not counted as remaining enemies, so they cannot hold a round open.
             // FinishRound removes them.
-            int tempdegrade = 0;
-            foreach (GameObject i in SpawnedEnemies)
+            int shadeCount = 0;
+            foreach (GameObject enemy in SpawnedEnemies)
             {
-                if (i.GetComponent<AIBehavior_Shade>())
+                if (enemy.GetComponent<AIBehavior_Shade>())
                 {
-                    tempdegrade++;
+                    shadeCount++;
                 }
             }
             
             // bSpawnStarted is set only after the whole spawn queue has run, so an empty room
             // between spawns does not end the round early.
-            if (bSpawnStarted && SpawnedEnemies.Length - tempdegrade <= 0)
+            if (bSpawnStarted && SpawnedEnemies.Length - shadeCount <= 0)
             {
                 FinishRound();
             }
