@@ -1,15 +1,8 @@
 using System;
 using UnityEngine;
-//所有跨文件用到的 enum 和介面都集中在這裡
-//這樣你的碼和隊友的碼不會對不上
-
-// ╔══════════════════════════════════════════════════╗
-// ║  SharedContracts.cs — 團隊共用定義檔              ║
-// ║  所有隊友必須使用這裡定義的 enum 和介面              ║
-// ╚══════════════════════════════════════════════════╝
 
 /// <summary>
-/// 敵人狀態 — WuWaves.cs / EnemyMotion.cs / GolemMotion.cs 共用
+/// 敵人狀態
 /// </summary>
 public enum States
 {
@@ -27,7 +20,7 @@ public enum States
 }
 
 /// <summary>
-/// 傷害類型 — HealthAndDamage.cs 定義，所有人使用
+/// 傷害類型
 /// </summary>
 public enum DamageType
 {
@@ -38,7 +31,7 @@ public enum DamageType
 }
 
 /// <summary>
-/// 角色代號 — WuWaveShared.cs / 主選單 共用
+/// 角色代號
 /// ⚠️ 注意：枚舉順序必須固定
 /// </summary>
 public enum Warrior
@@ -62,7 +55,7 @@ public enum Warrior
 }
 
 /// <summary>
-/// 傷害介面 — WuWaveSystem / 可破壞物 / 敵人 共用
+/// 傷害介面
 /// </summary>
 public interface IDamageable
 {
@@ -75,7 +68,7 @@ public interface IDamageable
 }
 
 /// <summary>
-/// 互動介面 — 道具/角色幫手 使用
+/// 互動介面
 /// </summary>
 public interface IUsable
 {
@@ -84,8 +77,7 @@ public interface IUsable
 }
 
 /// <summary>
-/// 道具類型 — PowerupObject.cs
-/// ⚠️ 數字 ID 要和 Effect.cs 一致
+/// 道具類型
 /// </summary>
 internal enum Powerup
 {
@@ -99,7 +91,7 @@ internal enum Powerup
 }
 
 /// <summary>
-/// 難度 — MenuControl.cs 定義
+/// 難度
 /// </summary>
 public enum Difficulty
 {
